@@ -12,7 +12,7 @@ public class AchievementView : FSpacer
 	private FLabelWrap _text;
 
 	public AchievementView(LocalAchievement achievement, float maxWidth, bool hidden)
-		: base(FSpacer.FSpacerType.Horizontal, false)
+		: base(FSpacerType.Horizontal, false)
 	{
 		this.marginTop = 2 * Defines.GUI_SPACING;
 		this.marginBottom = 2 * Defines.GUI_SPACING;

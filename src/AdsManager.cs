@@ -226,8 +226,11 @@ public class AdsManager {
 	public void OnEnable() 
 	{
 		// Init runs only if no instance has been created yet.
-		if(_instance == null)
-			instance.Init();
+		// The enabled component becomes the instance, so the handler below reads its flag.
+		if(_instance == null) {
+			_instance = this;
+			Init();
+		}
 
 		// UniRate asks this handler whether it may prompt, so it must be removed again in
 		// OnDisable.

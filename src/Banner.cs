@@ -446,7 +446,7 @@ public class Banner : FSpacer
     /// <summary>
     /// Resets the badge space, starts opening, and for Reward banners throws a new burst of coins.
     /// </summary>
-    public void Open(bool instant, float delay) {
+    public void Open(bool instant, float delay = 0) {
         _badgeSpace = 0;
         _badgeSpaceStart = 0;
         _badgeSpaceDest = 0;
@@ -501,7 +501,7 @@ public class Banner : FSpacer
         }
     }
 
-    public void Close(bool instant, float delay) {
+    public void Close(bool instant = false, float delay = 0) {
         if(instant) {
             scaleY = 0;
             _state = BannerStates.Closed;

@@ -37,7 +37,7 @@ public class DialogAchievements : Dialog, FCapturedTouchableInterface, FSingleTo
 
 		// Content is left uncentred because the header background and shadow are placed from
 		// content.height.
-		FSpacer content = new FSpacer(FSpacer.FSpacerType.Vertical, false); // DO NOT CENTER
+		FSpacer content = new FSpacer(FSpacerType.Vertical, false); // DO NOT CENTER
 		content.spacing = Defines.GUI_SPACING;
 		content.marginTop = 2 * Defines.GUI_SPACING;
 		content.marginBottom = 0 * Defines.GUI_SPACING;

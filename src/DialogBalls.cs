@@ -14,7 +14,7 @@ public class BallView : FSpacer
 	private FSprite _cube;
 	private float _progress;
 
-	public BallView(BallInfo ballInfo) : base(FSpacer.FSpacerType.Horizontal, false)
+	public BallView(BallInfo ballInfo) : base(FSpacerType.Horizontal, false)
 	{
 		this.marginTop = Defines.GUI_SPACING * 1;
 		this.marginBottom = Defines.GUI_SPACING * 1;
@@ -88,7 +88,7 @@ public class BallView : FSpacer
 				_cube.color = Color.white;
 			}
 
-			if (_ballInfo.colorModePath == BallColorModePath.Strobe)
+			if (_ballInfo.colorModePath == BallColorModes.Pick)
 			{
 				_progress = 0.1f;
 			}
@@ -144,7 +144,7 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 		_darkenColor = Defines.DIALOG_DARKEN_COLOR;
 		_darkenConsumesClicks = false;
 
-		FSpacer content = new FSpacer(FSpacer.FSpacerType.Vertical, false); // DO NOT CENTER
+		FSpacer content = new FSpacer(FSpacerType.Vertical, false); // DO NOT CENTER
 		content.spacing = Defines.GUI_SPACING * 0;
 		content.marginTop = 2 * Defines.GUI_SPACING;
 		content.marginBottom = 2 * Defines.GUI_SPACING;
@@ -170,7 +170,7 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 		Effects.ScaleToFitWidth(ballsUnlockedLabel, lineWidth);
 		content.AddChild(ballsUnlockedLabel);
 
-		FSpacer slotRandom = new FSpacer(FSpacer.FSpacerType.Horizontal, false);
+		FSpacer slotRandom = new FSpacer(FSpacerType.Horizontal, false);
 		slotRandom.spacing = Defines.GUI_SPACING * 2;
 		FLabel randomLabel = new FLabel("Font", TextManager.GetInstance().GetText("RANDOM"));
 		randomLabel.scale = 0.8f;
@@ -276,7 +276,7 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 	{
 		float ballsWidth = 0;
 
-		FSpacer ballSpacer = new FSpacer(FSpacer.FSpacerType.Horizontal, false);
+		FSpacer ballSpacer = new FSpacer(FSpacerType.Horizontal, false);
 		ballSpacer.spacing = 0;
 		BallView ballView1 = null;
 		BallView ballView2 = null;
@@ -329,7 +329,7 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 
 	private void AddEmptyRowToSpacer(FSpacer spacer, float lineWidth)
 	{
-		FSpacer slot = new FSpacer(FSpacer.FSpacerType.Horizontal, false);
+		FSpacer slot = new FSpacer(FSpacerType.Horizontal, false);
 		slot.marginTop = Defines.GUI_SPACING * 1;
 		slot.marginBottom = Defines.GUI_SPACING * 1;
 		slot.spacing = Defines.GUI_SPACING * 2;

@@ -15,7 +15,7 @@ public class DialogCredits : Dialog
 		_darkenBackground = true;
 		_darkenColor = Defines.DIALOG_DARKEN_COLOR;
 
-		FSpacer content = new FSpacer(FSpacer.FSpacerType.Vertical, false); // DO NOT CENTER
+		FSpacer content = new FSpacer(FSpacerType.Vertical, false); // DO NOT CENTER
 		content.spacing = Defines.GUI_SPACING;
 		content.marginTop = 2 * Defines.GUI_SPACING;
 		content.marginBottom = 3 * Defines.GUI_SPACING;
@@ -90,7 +90,7 @@ public class DialogCredits : Dialog
 	/// </summary>
 	private void AddLineToSpacer(FSpacer spacer, string job, string name, string url)
 	{
-		FSpacer slot = new FSpacer(FSpacer.FSpacerType.Vertical, false);
+		FSpacer slot = new FSpacer(FSpacerType.Vertical, false);
 
 		FLabel jobLabel = new FLabel("Font", job);
 		jobLabel.color = Defines.CREDIT_TEXT_COLOR;

@@ -56,6 +56,9 @@ public class LoadingPage : Page
 		//Achievements
 		LocalAchievements.instance.Load();
 
+		//Free gift
+		FreeGiftManager.instance.Load();
+
 		//Sound
 		SoundPlayer.instance.SetVolume("Sound FXs", Settings.instance.soundFxOn ? 1.0f : 0.0f);
 		

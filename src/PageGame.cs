@@ -219,7 +219,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			_result = BannerTypes.WatchVideo;
 		}
 		
-		if (FreeGiftManager.instance.state == FreeGiftState.Ready && Stats.instance.scoreSessionRecord > 0)
+		if (FreeGiftManager.instance.state != FreeGiftStates.Waiting && Stats.instance.scoreSessionRecord > 0)
 		{
 			// With a video available, the gift replaces it only if the current gift has not been
 			// offered yet.
@@ -345,7 +345,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			{
 				PrepDialogOpen();
 				
-				_dialog = new DialogGift(DialogGiftModes.UnlockBall);
+				_dialog = new DialogGift(DialogGiftModes.UnlockedBall);
 				_dialog.animationSpeed = 1.5f;
 				_dialog.Show(DialogAnimations.SlideUp);
 				QubesMain.stageGui.AddChild(_dialog);

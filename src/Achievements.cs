@@ -1,0 +1,24 @@
+public enum Achievements
+{
+	Good_Start,
+	Bronze_Start,
+	Bronze_100,
+	Silver_Start,
+	Silver_100,
+	Gold_Start,
+	Gold_100,
+	Diamond_Start,
+	Diamond_100,
+	Pro,
+	Master,
+	Kaching,
+	One_K,
+	Gap_Hop,
+	Mind_The_Gap,
+	Gaptastic,
+	Gift,
+	Balls,
+	Baller,
+	Perfect_Run,
+	Million
+}

@@ -1,0 +1,37 @@
+using System;
+
+public static class NMRandom
+{
+	private static Random _random = new Random();
+
+	// In [0, max).
+	public static int Int(int max)
+	{
+		if (max <= 0)
+		{
+			return 0;
+		}
+		return _random.Next(max);
+	}
+
+	// In [0, max).
+	public static float Float(float max)
+	{
+		return (float)(_random.NextDouble() * max);
+	}
+
+	public static float Range(float min, float max)
+	{
+		return min + (float)(_random.NextDouble() * (max - min));
+	}
+
+	// In [min, max), like Unity's Random.Range for ints.
+	public static int Range(int min, int max)
+	{
+		if (max <= min)
+		{
+			return min;
+		}
+		return _random.Next(min, max);
+	}
+}

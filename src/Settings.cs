@@ -1,0 +1,84 @@
+using System;
+using JsonFx.Json;
+using UnityEngine;
+
+public class Settings
+{
+	private const string _key = "Settings";
+
+	private static Settings _instance;
+
+	public string language;
+	public string activeBall;
+	public QualityLevel qualityLevel;
+	public bool soundFxOn;
+	public bool remindersOn;
+	public bool randomizeBall;
+
+	public Settings()
+	{
+		SetDefaults();
+	}
+
+	public void Save()
+	{
+		SavedData.Save(this, _key);
+	}
+
+	public void Reset()
+	{
+		SetDefaults();
+		Save();
+	}
+
+	private void SetDefaults()
+	{
+		// An empty language keeps TextManager's default; "Rainbow" is BallData's first ball.
+		language = string.Empty;
+		activeBall = "Rainbow";
+		qualityLevel = QualityLevel.High;
+		soundFxOn = true;
+		remindersOn = true;
+		randomizeBall = false;
+	}
+
+	private static Settings Load()
+	{
+		SavedData savedData = SavedData.Load(_key);
+		Settings settings = null;
+
+		if (savedData != null)
+		{
+			try
+			{
+				settings = JsonReader.Deserialize<Settings>(savedData.decryptedData);
+			}
+			catch (Exception e)
+			{
+				Debug.Log("" + e);
+			}
+		}
+
+		if (settings == null)
+		{
+			settings = new Settings();
+		}
+		if (settings.language == null)
+		{
+			settings.language = string.Empty;
+		}
+		return settings;
+	}
+
+	public static Settings instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = Load();
+			}
+			return _instance;
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+public class ShuffleBag<T>
+{
+	// Items at 0.._remaining-1 are still in the bag; the ones after them were drawn this round.
+	private List<T> _items = new List<T>();
+	private int _remaining;
+
+	public void Add(T item, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			_items.Add(item);
+			int last = _items.Count - 1;
+			_items[last] = _items[_remaining];
+			_items[_remaining] = item;
+			_remaining++;
+		}
+	}
+
+	public T Next()
+	{
+		if (_items.Count == 0)
+		{
+			throw new InvalidOperationException("ShuffleBag is empty");
+		}
+		if (_remaining <= 0)
+		{
+			_remaining = _items.Count;
+		}
+		int idx = NMRandom.Int(_remaining);
+		T item = _items[idx];
+		_remaining--;
+		_items[idx] = _items[_remaining];
+		_items[_remaining] = item;
+		return item;
+	}
+}

@@ -1,0 +1,46 @@
+// Stand-in for the UniRate rating-prompt plug-in: counts the events; the user never declines.
+using System;
+
+public class UniRate
+{
+	public delegate bool ShouldUniRatePromptForRatingDelegate();
+
+	public event ShouldUniRatePromptForRatingDelegate ShouldUniRatePromptForRating
+	{
+		add { _shouldPrompt += value; }
+		remove { _shouldPrompt -= value; }
+	}
+
+	public string messageTitle;
+	public string message;
+	public string rateButtonLabel;
+	public string cancelButtonLabel;
+	public string remindButtonLabel;
+
+	private static UniRate _instance;
+	private ShouldUniRatePromptForRatingDelegate _shouldPrompt;
+	private int _eventCount;
+
+	public static UniRate Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new UniRate();
+			}
+			return _instance;
+		}
+	}
+
+	public bool declinedThisVersion
+	{
+		get { return false; }
+	}
+
+	public void LogEvent(bool canPromptForRating)
+	{
+		_eventCount++;
+		Console.Out.WriteLine("UniRate: event " + _eventCount);
+	}
+}
