@@ -100,7 +100,8 @@ public class Futile : MonoBehaviour
 
 	private static void Describe(FNode node, FMatrix parentMatrix, float parentAlpha, List<string> lines)
 	{
-		if (!node.isVisible)
+		// A node scaled to nothing (a closed banner) draws nothing, nor do its children.
+		if (!node.isVisible || node.scaleX == 0 || node.scaleY == 0)
 		{
 			return;
 		}
