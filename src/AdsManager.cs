@@ -226,7 +226,8 @@ public class AdsManager {
 	public void OnEnable() 
 	{
 		// Init runs only if no instance has been created yet.
-		// The enabled component becomes the instance, so the handler below reads its flag.
+		// The enabled object becomes the instance, so the handler below reads the flag that the
+		// game sets through instance.
 		if(_instance == null) {
 			_instance = this;
 			Init();
