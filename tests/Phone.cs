@@ -82,4 +82,25 @@ public class Phone
 		Assert.True(WaitFor(() => Shows("MENU"), 60), "the round never ended:\n" + string.Join("\n", Screen()));
 		player.Wait(2);
 	}
+
+	/// <summary>
+	/// The nodes of the type in the container and all below it, depth first.
+	/// </summary>
+	public static List<T> Nodes<T>(FContainer container) where T : FNode
+	{
+		List<T> found = new List<T>();
+		for (int i = 0; i < container.GetChildCount(); i++)
+		{
+			FNode child = container.GetChildAt(i);
+			if (child is T)
+			{
+				found.Add((T)child);
+			}
+			if (child is FContainer)
+			{
+				found.AddRange(Nodes<T>((FContainer)child));
+			}
+		}
+		return found;
+	}
 }
