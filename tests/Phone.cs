@@ -82,4 +82,14 @@ public class Phone
 		Assert.True(WaitFor(() => Shows("MENU"), 60), "the round never ended:\n" + string.Join("\n", Screen()));
 		player.Wait(2);
 	}
+
+	/// <summary>
+	/// The position of the topmost sprite of that element, or null.
+	/// </summary>
+	public float[] FindSprite(string name)
+	{
+		Regex regex = new Regex("^sprite " + Regex.Escape(name) + " (-?\\d+),(-?\\d+)$");
+		Match match = Screen().Select(line => regex.Match(line)).LastOrDefault(m => m.Success);
+		return match == null ? null : new float[] { float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture) };
+	}
 }
