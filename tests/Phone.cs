@@ -33,7 +33,15 @@ public class Phone
 	/// </summary>
 	public float[] Find(string pattern)
 	{
-		Regex regex = new Regex("^label \"" + pattern + "\" (-?\\d+),(-?\\d+)$");
+		return Position("label \"" + pattern + "\"");
+	}
+
+	/// <summary>
+	/// The position on the topmost line of the screen that starts with the pattern, or null.
+	/// </summary>
+	private float[] Position(string pattern)
+	{
+		Regex regex = new Regex("^" + pattern + " (-?\\d+),(-?\\d+)$");
 		Match match = Screen().Select(line => regex.Match(line)).LastOrDefault(m => m.Success);
 		return match == null ? null : new float[] { float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture) };
 	}
@@ -77,6 +85,8 @@ public class Phone
 	/// </summary>
 	public void PlayRound()
 	{
+		// PLAY blinks.
+		Assert.True(WaitFor(() => Shows("PLAY"), 5), "no PLAY on screen:\n" + string.Join("\n", Screen()));
 		Tap("PLAY", 2);
 		player.Tap(0, 0);
 		Assert.True(WaitFor(() => Shows("MENU"), 60), "the round never ended:\n" + string.Join("\n", Screen()));
@@ -102,5 +112,13 @@ public class Phone
 			}
 		}
 		return found;
+	}
+
+	/// <summary>
+	/// The position of the topmost sprite of that element, or null.
+	/// </summary>
+	public float[] FindSprite(string name)
+	{
+		return Position("sprite " + Regex.Escape(name));
 	}
 }
