@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,7 @@ public class MedalTests
 	private static void MedalAward()
 	{
 		Phone phone = new Phone();
+		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 2));
 		phone.Tap("PLAY", 2);
 		phone.player.Tap(0, 0);
 		Stats.instance.scoreGame = 250;
@@ -164,6 +166,6 @@ public class MedalTests
 
 	private static List<float[]> Sprites(Phone phone, string sprite)
 	{
-		return phone.Screen().Where(line => line.StartsWith("sprite " + sprite + " ")).Select(line => line.Split(' ')[2].Split(',').Select(float.Parse).ToArray()).ToList();
+		return phone.Screen().Where(line => line.StartsWith("sprite " + sprite + " ")).Select(line => line.Split(' ')[2].Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray()).ToList();
 	}
 }
