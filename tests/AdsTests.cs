@@ -74,17 +74,17 @@ public class AdsTests
 	private static void Interstitial()
 	{
 		Phone phone = new Phone();
-		Round(phone);
+		phone.PlayRound();
 		Assert.Contains("Heyzap: banner shown", phone.printed.ToString());
-		Round(phone);
+		phone.PlayRound();
 		Assert.Equal(0, Count(phone, "interstitial shown"));
 		Assert.Equal(2, Count(phone, "UniRate: event"));
 
-		Round(phone);
+		phone.PlayRound();
 		Assert.Equal(1, Count(phone, "interstitial shown"));
 		Assert.Equal(2, Count(phone, "UniRate: event"));
 
-		Round(phone);
+		phone.PlayRound();
 		Assert.Equal(1, Count(phone, "interstitial shown"));
 		Assert.Equal(3, Count(phone, "UniRate: event"));
 
@@ -100,13 +100,13 @@ public class AdsTests
 		Phone phone = new Phone();
 		Stats.instance.nextInterstitialAdCount = 0;
 		Stats.instance.nextIncentivizedAdCount = 1;
-		Round(phone);
+		phone.PlayRound();
 		Assert.False(phone.Shows("WATCH VIDEO"));
 		Assert.Equal(0, Count(phone, "interstitial shown"));
 
 		Stats.instance.gamesPlayed = 2;
 		Stats.instance.nextIncentivizedAdCount = 1;
-		Round(phone);
+		phone.PlayRound();
 		Assert.True(phone.Shows("WATCH VIDEO"));
 		Assert.Equal(0, Count(phone, "interstitial shown"));
 	}
@@ -117,13 +117,13 @@ public class AdsTests
 		FreeGiftManager.instance.state = FreeGiftStates.Waiting;
 		FreeGiftManager.instance.nextGiftTime = DateTime.Now.AddDays(1);
 		Stats.instance.gamesPlayed = 16;
-		Round(phone);
+		phone.PlayRound();
 		phone.Tap("LIKE US");
 		Assert.Contains("OpenURL: fb://page/", phone.printed.ToString());
 
 		// The RATE banner asks by itself, so no rating-prompt event is logged for its round.
 		Stats.instance.gamesPlayed = 26;
-		Round(phone);
+		phone.PlayRound();
 		Assert.Equal(1, Count(phone, "UniRate: event"));
 		string rate = phone.Screen().Last(line => line.StartsWith("sprite Rate "));
 		string[] at = rate.Split(' ')[2].Split(',');
@@ -131,7 +131,7 @@ public class AdsTests
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.telbetor.qubes", phone.printed.ToString());
 
 		Stats.instance.gamesPlayed = 49;
-		Round(phone);
+		phone.PlayRound();
 		phone.Tap("JUMP CAR");
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.telbetor.jumpcar", phone.printed.ToString());
 	}
@@ -145,18 +145,9 @@ public class AdsTests
 		Stats.instance.gamesPlayed = 2;
 		Stats.instance.nextIncentivizedAdCount = 1;
 		FreeGiftManager.instance.currentGiftHasBeenOffered = true;
-		Round(phone);
+		phone.PlayRound();
 		Assert.True(phone.Shows("WATCH VIDEO"));
 		return phone;
-	}
-
-	/// <summary>
-	/// PLAY blinks: waits until it shows, then plays a round.
-	/// </summary>
-	private static void Round(Phone phone)
-	{
-		phone.WaitFor(() => phone.Shows("PLAY"), 1);
-		phone.PlayRound();
 	}
 
 	private static int Count(Phone phone, string text)

@@ -133,7 +133,7 @@ public class DialogTests
 		TapSprite(phone, "Button_Close");
 
 		// A round is silent, and the field laid after it has no chips.
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 		Assert.True(phone.WaitFor(() => { Assert.Empty(AudioSource.audible); return phone.Shows("MENU"); }, 60));
 		phone.player.Wait(2);
@@ -216,7 +216,7 @@ public class DialogTests
 
 	private static void PlayRoundScoring(Phone phone, int score)
 	{
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 		Stats.instance.scoreGame = score;
 		Assert.True(phone.WaitFor(() => phone.Shows("MENU"), 60), "the round never ended");

@@ -16,8 +16,7 @@ public class MedalTests
 	private static void MedalAward()
 	{
 		Phone phone = new Phone();
-		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 2));
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 		Stats.instance.scoreGame = 250;
 		Assert.True(phone.WaitFor(() => phone.Shows("SCORE 250"), 60));

@@ -81,13 +81,20 @@ public class Phone
 	}
 
 	/// <summary>
+	/// PLAY (it blinks, so once it shows), then two seconds for the cover and the tutorial.
+	/// </summary>
+	public void StartRound()
+	{
+		Assert.True(WaitFor(() => Shows("PLAY"), 5), "no PLAY on screen:\n" + string.Join("\n", Screen()));
+		Tap("PLAY", 2);
+	}
+
+	/// <summary>
 	/// PLAY, then one tap to start hopping and none after it, until the menu is back.
 	/// </summary>
 	public void PlayRound()
 	{
-		// PLAY blinks.
-		Assert.True(WaitFor(() => Shows("PLAY"), 5), "no PLAY on screen:\n" + string.Join("\n", Screen()));
-		Tap("PLAY", 2);
+		StartRound();
 		player.Tap(0, 0);
 		Assert.True(WaitFor(() => Shows("MENU"), 60), "the round never ended:\n" + string.Join("\n", Screen()));
 		player.Wait(2);

@@ -18,7 +18,7 @@ public class PlayTests
 	private static void PlayARound()
 	{
 		Phone phone = new Phone();
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		Assert.True(phone.Shows("TAP TO TURN THE BALL"));
 		Game game = Phone.Nodes<Game>(Futile.stage).Single();
 
@@ -66,7 +66,7 @@ public class PlayTests
 	{
 		Phone phone = new Phone();
 		Stats.instance.scoreRecord = 20;
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 
 		Hop(phone, () => phone.Shows("BEST"), 10);
@@ -112,7 +112,7 @@ public class PlayTests
 	private static void PauseTwice()
 	{
 		Phone phone = new Phone();
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 		Hop(phone, () => Stats.instance.scoreGame >= 2, 3);
 

@@ -25,9 +25,8 @@ public class ShareTests
 		phone.Tap("SHARE");
 		Assert.Contains("Share: I just scored " + Stats.instance.scoreLast + " in Qubes! Can you beat it? [qubes.png]", phone.printed.ToString());
 
-		// The menu takes taps again: PLAY (it blinks) starts a round.
-		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 2));
-		phone.Tap("PLAY");
+		// The menu takes taps again: PLAY starts a round.
+		phone.StartRound();
 		Assert.False(phone.Shows("MENU"));
 	}
 

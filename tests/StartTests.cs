@@ -15,7 +15,7 @@ public class StartTests
 		string screen = string.Join("\n", phone.Screen());
 
 		Assert.Contains("sprite Logo", screen);
-		Assert.True(phone.Shows("PLAY"));
+		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 1));
 		Assert.True(phone.Shows("MENU"));
 		Assert.True(phone.Shows("x0"));
 		Assert.Contains("sprite Balls/Ball", screen);
