@@ -42,7 +42,7 @@ public class DialogTests
 		Assert.True(phone.Screen().Count(line => line.StartsWith("label \"150\"")) > shown);
 		Futile.touchManager.Touch(FTouchPhase.Ended, new Vector2(0, title[1] - 40));
 
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("GAMES PLAYED"));
 	}
 
@@ -68,7 +68,7 @@ public class DialogTests
 		Assert.True(phone.WaitFor(() => !phone.Shows("Bronze Start: .*"), 5));
 
 		phone.Tap("SCORE 150");
-		TapSprite(phone, "Button_Info");
+		phone.TapSprite("Button_Info");
 
 		// Drags up scroll the list down to its end, showing each of the 21 with its progress.
 		HashSet<string> seen = ScrollThrough(phone);
@@ -79,7 +79,7 @@ public class DialogTests
 			Assert.True(seen.Any(line => line.StartsWith("label \"") && line.Replace("\\n", " ").Contains(text)), text);
 		}
 
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("ACHIEVEMENTS"));
 		Assert.True(phone.Shows("GAMES PLAYED"));
 	}
@@ -89,7 +89,7 @@ public class DialogTests
 		Phone phone = new Phone();
 		phone.Tap("MENU");
 		phone.Tap("STATS");
-		TapSprite(phone, "Button_Info");
+		phone.TapSprite("Button_Info");
 		Assert.Contains(ScrollThrough(phone), line => line.StartsWith("label \"30%\""));
 		Assert.Equal(100, LocalAchievements.instance.GetAchievement(Achievements.Bronze_Start).percentageReported);
 	}
@@ -111,26 +111,26 @@ public class DialogTests
 		Assert.NotNull(phone.FindSprite("Checkbox_On"));
 		Assert.True(phone.Shows("HIGH"));
 
-		TapSprite(phone, "Checkbox_On");
-		TapSprite(phone, "Button_Next");
+		phone.TapSprite("Checkbox_On");
+		phone.TapSprite("Button_Next");
 		Assert.False(Settings.instance.soundFxOn);
 		Assert.Equal(QualityLevel.Low, Settings.instance.qualityLevel);
 
 		phone.Tap("STATS");
 		Assert.True(phone.Shows("GAMES PLAYED"));
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("GAMES PLAYED"));
 		phone.Tap("CREDITS");
 		Assert.True(phone.Shows("DEVELOPED BY"));
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("DEVELOPED BY"));
 
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("SOUND FX"));
 		phone.Tap("MENU");
 		Assert.NotNull(phone.FindSprite("Checkbox_Off"));
 		Assert.True(phone.Shows("LOW"));
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 
 		// A round is silent, and the field laid after it has no chips.
 		phone.StartRound();
@@ -232,14 +232,6 @@ public class DialogTests
 			phone.WaitFor(() => { seen.UnionWith(phone.Screen()); return false; }, 1);
 		}
 		return seen;
-	}
-
-	private static void TapSprite(Phone phone, string name)
-	{
-		float[] at = phone.FindSprite(name);
-		Assert.True(at != null, "no sprite " + name + ":\n" + string.Join("\n", phone.Screen()));
-		phone.player.Tap(at[0], at[1]);
-		phone.player.Wait(1);
 	}
 
 	// The value label on the right of a stats line.

@@ -19,17 +19,17 @@ public class GiftTests
 		BallData.instance.GetBallInfo("Rainbow2").unlocked = true;
 		FreeGiftManager.instance.state = FreeGiftStates.Waiting;
 		FreeGiftManager.instance.nextGiftTime = UnbiasedTime.Instance.Now().AddHours(1);
-		Round(phone);
+		phone.PlayRound();
 
 		phone.Tap("BALLS");
 		Assert.True(phone.Shows("BALLS UNLOCKED 3/39"));
-		TapSprite(phone, "Balls/Ball_Dutch");
+		phone.TapSprite("Balls/Ball_Dutch");
 		Assert.Equal("Rainbow", Settings.instance.activeBall);
-		TapSprite(phone, "Balls/Ball_Reggae");
+		phone.TapSprite("Balls/Ball_Reggae");
 		Assert.Equal("Reggae", Settings.instance.activeBall);
-		Assert.Equal(Sprite(phone, "Balls/Ball_Reggae")[0], Sprite(phone, "Ball_Select")[0]);
+		Assert.Equal(phone.FindSprite("Balls/Ball_Reggae")[0], phone.FindSprite("Ball_Select")[0]);
 
-		TapSprite(phone, "Checkbox_Off");
+		phone.TapSprite("Checkbox_Off");
 		Assert.True(Settings.instance.randomizeBall);
 
 		float[] before = phone.Find("BALLS UNLOCKED.*");
@@ -41,18 +41,17 @@ public class GiftTests
 		phone.player.Wait(1);
 		Assert.False(phone.Shows("BALLS UNLOCKED.*"));
 
-		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 3));
-		phone.Tap("PLAY", 2);
-		Assert.NotNull(Sprite(phone, "Balls/Ball_Reggae"));
+		phone.StartRound();
+		Assert.NotNull(phone.FindSprite("Balls/Ball_Reggae"));
 		phone.player.Tap(0, 0);
 		Assert.True(phone.WaitFor(() => phone.Shows("MENU"), 60));
 		phone.player.Wait(2);
 		phone.Tap("BALLS");
-		TapSprite(phone, "Button_Close");
+		phone.TapSprite("Button_Close");
 		Assert.False(phone.Shows("BALLS UNLOCKED.*"));
 		for (int i = 0; i < 8 && Settings.instance.activeBall == "Reggae"; i++)
 		{
-			Round(phone);
+			phone.PlayRound();
 			Assert.True(BallData.instance.GetBallInfo(Settings.instance.activeBall).unlocked);
 		}
 		Assert.NotEqual("Reggae", Settings.instance.activeBall);
@@ -77,8 +76,7 @@ public class GiftTests
 	private static void WinAPrize()
 	{
 		Phone phone = new Phone();
-		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 3));
-		phone.Tap("PLAY", 2);
+		phone.StartRound();
 		phone.player.Tap(0, 0);
 		// This round brings the balance to 250 or more.
 		Stats.instance.coinsBalance += 260;
@@ -89,7 +87,7 @@ public class GiftTests
 
 		phone.Tap("WIN A PRIZE", 2);
 		Assert.True(phone.Shows("PICK A GIFT"));
-		TapSprite(phone, "Button_Close", 2);
+		phone.TapSprite("Button_Close", 2);
 		Assert.False(phone.Shows("PICK A GIFT"));
 		Assert.Equal(coins, Stats.instance.coinsBalance);
 		Assert.False(BallData.instance.GetBallInfo("Ball_Smile").unlocked);
@@ -97,7 +95,7 @@ public class GiftTests
 		phone.Tap("WIN A PRIZE", 2);
 		phone.Tap("OPEN.*", 6);
 		Assert.True(phone.Shows("NEW BALL!"));
-		Assert.NotNull(Sprite(phone, "Balls/Ball_Smile"));
+		Assert.NotNull(phone.FindSprite("Balls/Ball_Smile"));
 		Assert.Equal(coins - 250, Stats.instance.coinsBalance);
 		phone.player.Tap(0, 0);
 		phone.player.Wait(2);
@@ -124,7 +122,7 @@ public class GiftTests
 	private static void FirstGift()
 	{
 		Phone phone = new Phone();
-		Round(phone);
+		phone.PlayRound();
 		int coins = Stats.instance.coinsBalance;
 		phone.Tap("FREE GIFT", 2);
 		phone.Tap("OPEN", 6);
@@ -134,7 +132,7 @@ public class GiftTests
 		phone.player.Tap(0, 0);
 		phone.player.Wait(2);
 
-		Round(phone);
+		phone.PlayRound();
 		Assert.True(phone.Shows("FREE GIFT IN 0:0[12]:\\d\\d"));
 		Assert.False(phone.Shows("FREE GIFT"));
 	}
@@ -142,11 +140,11 @@ public class GiftTests
 	private static void SecondGift()
 	{
 		Phone phone = new Phone();
-		Round(phone);
+		phone.PlayRound();
 		Assert.False(phone.Shows("FREE GIFT"));
 
 		FreeGiftManager.instance.nextGiftTime = UnbiasedTime.Instance.Now().AddSeconds(-1);
-		Round(phone);
+		phone.PlayRound();
 		int coins = Stats.instance.coinsBalance;
 		phone.Tap("FREE GIFT", 2);
 		phone.Tap("OPEN", 6);
@@ -178,27 +176,5 @@ public class GiftTests
 			balls.GetBallInfo(i).unlocked = true;
 		}
 		Assert.NotNull(balls.GetRandomPrizeBall());
-	}
-
-	// PLAY blinks: waits until it shows before the round.
-	private static void Round(Phone phone)
-	{
-		Assert.True(phone.WaitFor(() => phone.Shows("PLAY"), 3), "no PLAY");
-		phone.PlayRound();
-	}
-
-	private static float[] Sprite(Phone phone, string name)
-	{
-		Regex regex = new Regex("^sprite " + Regex.Escape(name) + " (-?\\d+),(-?\\d+)$");
-		Match match = phone.Screen().Select(line => regex.Match(line)).LastOrDefault(m => m.Success);
-		return match == null ? null : new float[] { float.Parse(match.Groups[1].Value), float.Parse(match.Groups[2].Value) };
-	}
-
-	private static void TapSprite(Phone phone, string name, float wait = 1)
-	{
-		float[] at = Sprite(phone, name);
-		Assert.True(at != null, "no sprite " + name + ":\n" + string.Join("\n", phone.Screen()));
-		phone.player.Tap(at[0], at[1]);
-		phone.player.Wait(wait);
 	}
 }

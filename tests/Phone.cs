@@ -56,8 +56,20 @@ public class Phone
 	/// </summary>
 	public void Tap(string pattern, float wait = 1)
 	{
-		float[] at = Find(pattern);
-		Assert.True(at != null, "no label \"" + pattern + "\" on screen:\n" + string.Join("\n", Screen()));
+		TapAt(Find(pattern), "label \"" + pattern + "\"", wait);
+	}
+
+	/// <summary>
+	/// Taps the topmost sprite of that element, then lets the game run for the given time.
+	/// </summary>
+	public void TapSprite(string name, float wait = 1)
+	{
+		TapAt(FindSprite(name), "sprite " + name, wait);
+	}
+
+	private void TapAt(float[] at, string what, float wait)
+	{
+		Assert.True(at != null, "no " + what + " on screen:\n" + string.Join("\n", Screen()));
 		player.Tap(at[0], at[1]);
 		player.Wait(wait);
 	}
