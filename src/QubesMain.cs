@@ -38,8 +38,6 @@ public class QubesMain : MonoBehaviour
 		// Unity would enable the ads component along with the scene.
 		new AdsManager().OnEnable();
 
-		BeginSession();
-
 		GoToPage(PageTypes.LoadingPage);
 	}
 
@@ -85,18 +83,14 @@ public class QubesMain : MonoBehaviour
 		}
 		else
 		{
+			// A new session; a start is one too, since the session's figures are not saved.
 			if (!Stats.instance.skipNextSessionReset)
 			{
-				BeginSession();
+				Stats.instance.scoreSessionRecord = 0;
 			}
 
 			Stats.instance.skipNextSessionReset = false;
 		}
-	}
-
-	private void BeginSession()
-	{
-		Stats.instance.scoreSessionRecord = 0;
 	}
 
 	public void GoToPage(PageTypes type)
