@@ -23,7 +23,7 @@ public class Futile : MonoBehaviour
 
 	private Camera _camera;
 
-	public Futile() : base()
+	public Futile()
 	{
 		instance = this;
 	}
@@ -35,7 +35,6 @@ public class Futile : MonoBehaviour
 
 	public void Init(float width, float height)
 	{
-		instance = this;
 		screen = new FScreen(width, height);
 		atlasManager = new FAtlasManager();
 		touchManager = new FTouchManager();
@@ -51,14 +50,7 @@ public class Futile : MonoBehaviour
 	// A later stage draws, and takes touches, above the earlier ones.
 	public static void AddStage(FStage newStage)
 	{
-		if (stages.Contains(newStage))
-		{
-			stages.Remove(newStage);
-			stages.Add(newStage);
-			return;
-		}
 		stages.Add(newStage);
-		newStage.SetStage(newStage);
 		newStage.HandleAddedToStage();
 	}
 
@@ -123,7 +115,7 @@ public class Futile : MonoBehaviour
 				else
 				{
 					FSprite sprite = (FSprite)node;
-					lines.Add("sprite " + (sprite.element != null ? sprite.element.name : "?") + " " + place);
+					lines.Add("sprite " + sprite.element.name + " " + place);
 				}
 			}
 		}
