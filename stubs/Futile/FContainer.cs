@@ -5,10 +5,6 @@ public class FContainer : FNode
 {
 	private List<FNode> _childNodes = new List<FNode>();
 
-	public FContainer() : base()
-	{
-	}
-
 	internal List<FNode> childNodes
 	{
 		get { return _childNodes; }
@@ -17,19 +13,12 @@ public class FContainer : FNode
 	// A child already in this container moves to the front; a child of another container leaves that one first.
 	public void AddChild(FNode node)
 	{
-		if (node == null || node == this)
-		{
-			return;
-		}
 		if (node._container == this)
 		{
 			MoveChild(node, _childNodes.Count - 1);
 			return;
 		}
-		if (node._container != null)
-		{
-			node.RemoveFromContainer();
-		}
+		node.RemoveFromContainer();
 		_childNodes.Add(node);
 		node._container = this;
 		node.MarkDirty();
@@ -37,27 +26,22 @@ public class FContainer : FNode
 		{
 			node.SetStage(_stage);
 			node.HandleAddedToStage();
-			_stage.HandleFacetsChanged();
+			HandleOrderChanged();
 		}
 	}
 
 	public void RemoveChild(FNode node)
 	{
-		if (node == null || node._container != this)
+		if (node._container != this)
 		{
 			return;
 		}
-		bool wasOnStage = _isOnStage;
-		FStage stage = _stage;
 		_childNodes.Remove(node);
 		node._container = null;
-		if (wasOnStage)
+		if (_isOnStage)
 		{
 			node.HandleRemovedFromStage();
-			if (stage != null)
-			{
-				stage.HandleFacetsChanged();
-			}
+			HandleOrderChanged();
 		}
 	}
 
@@ -82,12 +66,12 @@ public class FContainer : FNode
 	internal void MoveChild(FNode node, int newIndex)
 	{
 		int oldIndex = _childNodes.IndexOf(node);
-		if (oldIndex < 0 || oldIndex == newIndex)
+		if (oldIndex == newIndex)
 		{
 			return;
 		}
 		_childNodes.RemoveAt(oldIndex);
-		_childNodes.Insert(System.Math.Max(0, System.Math.Min(newIndex, _childNodes.Count)), node);
+		_childNodes.Insert(newIndex, node);
 		HandleOrderChanged();
 	}
 
@@ -105,9 +89,10 @@ public class FContainer : FNode
 		HandleOrderChanged();
 	}
 
+	// The facets under this container were added, removed or reordered.
 	private void HandleOrderChanged()
 	{
-		if (_isOnStage && _stage != null)
+		if (_isOnStage)
 		{
 			_stage.HandleFacetsChanged();
 		}

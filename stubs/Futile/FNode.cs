@@ -20,9 +20,8 @@ public class FNode
 	protected bool _isOnStage = false;
 	protected FStage _stage = null;
 
-	// The values _matrix and _concatenatedAlpha were last made from, to catch direct writes to _scaleY and _alpha.
-	private float _matrixX, _matrixY, _matrixScaleX, _matrixScaleY, _matrixRotation;
-	private float _lastAlpha = 1;
+	// The _scaleY that _matrix was last made from: Banner writes _scaleY without the setter.
+	private float _matrixScaleY;
 
 	internal FContainer _container = null;
 	internal int _depth = 0;
@@ -32,10 +31,6 @@ public class FNode
 	private Futile _updateSource;
 
 	public object data;
-
-	public FNode()
-	{
-	}
 
 	public FContainer container
 	{
@@ -90,7 +85,7 @@ public class FNode
 		get { return _alpha; }
 		set
 		{
-			float newAlpha = System.Math.Max(0f, System.Math.Min(1f, value));
+			float newAlpha = Mathf.Clamp01(value);
 			if (_alpha != newAlpha)
 			{
 				_alpha = newAlpha;
@@ -118,25 +113,15 @@ public class FNode
 		return matrix;
 	}
 
-	// From this node's coordinates to those of its root (the stage when on one), made fresh from the fields.
-	internal FMatrix MakeGlobalMatrix()
+	// Through the matrices of this node and its containers, made fresh from their fields.
+	public Vector2 GlobalToLocal(Vector2 globalVector)
 	{
 		FMatrix matrix = MakeLocalMatrix();
 		for (FNode node = _container; node != null; node = node._container)
 		{
 			matrix.ConcatAndCopyValues(node.MakeLocalMatrix(), matrix);
 		}
-		return matrix;
-	}
-
-	public Vector2 LocalToGlobal(Vector2 localVector)
-	{
-		return MakeGlobalMatrix().Apply(localVector);
-	}
-
-	public Vector2 GlobalToLocal(Vector2 globalVector)
-	{
-		return MakeGlobalMatrix().ApplyInverse(globalVector);
+		return matrix.ApplyInverse(globalVector);
 	}
 
 	internal bool IsAncestryVisible()
@@ -151,16 +136,12 @@ public class FNode
 		return true;
 	}
 
-	// Called by the container before Redraw, so a node sees changes made to its fields without the setters.
+	// Called by the container before Redraw, so a node sees a change to _scaleY made without the setter.
 	internal void CatchDirectWrites()
 	{
-		if (_x != _matrixX || _y != _matrixY || _scaleX != _matrixScaleX || _scaleY != _matrixScaleY || _rotation != _matrixRotation)
+		if (_scaleY != _matrixScaleY)
 		{
 			_isMatrixDirty = true;
-		}
-		if (_alpha != _lastAlpha)
-		{
-			_isAlphaDirty = true;
 		}
 	}
 
@@ -180,11 +161,7 @@ public class FNode
 		if (_isMatrixDirty || shouldForceDirty)
 		{
 			_isMatrixDirty = false;
-			_matrixX = _x;
-			_matrixY = _y;
-			_matrixScaleX = _scaleX;
 			_matrixScaleY = _scaleY;
-			_matrixRotation = _rotation;
 			_matrix.SetScaleThenRotate(_x, _y, _scaleX, _scaleY, _rotation);
 			if (_container != null)
 			{
@@ -199,7 +176,6 @@ public class FNode
 		if (_isAlphaDirty || shouldForceDirty)
 		{
 			_isAlphaDirty = false;
-			_lastAlpha = _alpha;
 			_concatenatedAlpha = _container != null ? _container._concatenatedAlpha * _alpha : _alpha;
 		}
 	}
