@@ -11,11 +11,9 @@ public enum FTouchPhase
 public class FTouch
 {
 	public Vector2 position;
-	public FTouchPhase phase;
 
-	internal FTouch(Vector2 position, FTouchPhase phase)
+	internal FTouch(Vector2 position)
 	{
 		this.position = position;
-		this.phase = phase;
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class FTouchManager
 {
-	private List<FSingleTouchableInterface> _singleTouchTargets = new List<FSingleTouchableInterface>();
+	private HashSet<FSingleTouchableInterface> _singleTouchTargets = new HashSet<FSingleTouchableInterface>();
 	private FSingleTouchableInterface _capturedTarget;
 
 	internal FTouchManager()
@@ -13,10 +13,7 @@ public class FTouchManager
 
 	public void AddSingleTouchTarget(FSingleTouchableInterface target)
 	{
-		if (!_singleTouchTargets.Contains(target))
-		{
-			_singleTouchTargets.Add(target);
-		}
+		_singleTouchTargets.Add(target);
 	}
 
 	public void RemoveSingleTouchTarget(FSingleTouchableInterface target)
@@ -26,7 +23,7 @@ public class FTouchManager
 
 	public void Touch(FTouchPhase phase, Vector2 position)
 	{
-		FTouch touch = new FTouch(position, phase);
+		FTouch touch = new FTouch(position);
 		if (phase == FTouchPhase.Began)
 		{
 			if (_capturedTarget != null)
@@ -60,21 +57,14 @@ public class FTouchManager
 	}
 
 	// The later stage first; within a tree, later children before earlier ones and children before their container.
-	// Targets added here that are not nodes come last; nodes that are off every stage get no touches.
-	internal List<FSingleTouchableInterface> GetTargetsTopmostFirst()
+	// Nodes that are off every stage get no touches.
+	private List<FSingleTouchableInterface> GetTargetsTopmostFirst()
 	{
 		List<FSingleTouchableInterface> targets = new List<FSingleTouchableInterface>();
 		List<FStage> stages = Futile.stages;
 		for (int i = stages.Count - 1; i >= 0; i--)
 		{
 			CollectTopmostFirst(stages[i], targets);
-		}
-		for (int i = _singleTouchTargets.Count - 1; i >= 0; i--)
-		{
-			if (!(_singleTouchTargets[i] is FNode))
-			{
-				targets.Add(_singleTouchTargets[i]);
-			}
 		}
 		return targets;
 	}
