@@ -3,10 +3,6 @@ public class FFacetElementNode : FFacetNode
 {
 	protected FAtlasElement _element;
 
-	public FFacetElementNode() : base()
-	{
-	}
-
 	protected void Init(FFacetType facetType, FAtlasElement element, int numberOfFacetsNeeded)
 	{
 		_element = element;

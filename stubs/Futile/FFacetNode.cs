@@ -4,56 +4,25 @@ public class FFacetNode : FNode
 	protected int _firstFacetIndex = -1;
 	protected FRenderLayer _renderLayer;
 
-	private FFacetType _facetType;
-	private FAtlas _atlas;
-	private int _numberOfFacetsNeeded;
-	private FShader _shader;
+	private int _vertexCount;
 
-	public FFacetNode() : base()
-	{
-	}
-
+	// Every caller calls it in its constructor, before the node joins a stage.
 	protected virtual void Init(FFacetType facetType, FAtlas atlas, int numberOfFacetsNeeded)
 	{
-		_facetType = facetType;
-		_atlas = atlas;
-		_numberOfFacetsNeeded = numberOfFacetsNeeded;
-		if (_isOnStage)
-		{
-			UpdateFacets();
-		}
+		_vertexCount = numberOfFacetsNeeded * facetType.vertsPerFacet;
 	}
 
-	// On a stage the node holds facets from index 0 of a layer big enough for what it asked for; off it, none (-1).
+	// On a stage the node holds facets from index 0 of its own layer, made with room for what it asked for; off it, none (-1).
 	protected void UpdateFacets()
 	{
-		if (!_isOnStage || _facetType == null)
+		if (_renderLayer == null)
 		{
-			_firstFacetIndex = -1;
-			return;
-		}
-		if (_renderLayer == null || _renderLayer.facetCapacity < _numberOfFacetsNeeded || _renderLayer.vertices.Length < _numberOfFacetsNeeded * _facetType.vertsPerFacet)
-		{
-			_renderLayer = new FRenderLayer(_facetType, System.Math.Max(0, _numberOfFacetsNeeded));
+			_renderLayer = new FRenderLayer(_vertexCount);
 		}
 		_firstFacetIndex = 0;
 	}
 
-	internal FRenderLayer renderLayer
-	{
-		get { return _renderLayer; }
-	}
-
-	internal int firstFacetIndex
-	{
-		get { return _firstFacetIndex; }
-	}
-
-	public FShader shader
-	{
-		get { return _shader; }
-		set { _shader = value; }
-	}
+	public FShader shader { get; set; }
 
 	public override void HandleAddedToStage()
 	{
@@ -65,23 +34,6 @@ public class FFacetNode : FNode
 	{
 		base.HandleRemovedFromStage();
 		_firstFacetIndex = -1;
-	}
-
-	public override void Redraw(bool shouldForceDirty, bool shouldUpdateDepth)
-	{
-		bool wasMatrixDirty = _isMatrixDirty;
-		bool wasAlphaDirty = _isAlphaDirty;
-
-		UpdateDepthMatrixAlpha(shouldForceDirty, shouldUpdateDepth);
-
-		if (shouldUpdateDepth)
-		{
-			UpdateFacets();
-		}
-		if (wasMatrixDirty || wasAlphaDirty || shouldForceDirty || shouldUpdateDepth)
-		{
-			PopulateRenderLayer();
-		}
 	}
 
 	public virtual void PopulateRenderLayer()

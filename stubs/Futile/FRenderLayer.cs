@@ -3,44 +3,18 @@ using UnityEngine;
 
 public class FRenderLayer
 {
-	private Vector3[] _vertices;
-	private Vector2[] _uvs;
-	private Color[] _colors;
-	private int _facetCapacity;
-
-	internal int vertsChangeCount;
-
-	internal FRenderLayer(FFacetType facetType, int facetCapacity)
+	internal FRenderLayer(int vertexCount)
 	{
-		_facetCapacity = facetCapacity;
-		int vertexCount = facetCapacity * facetType.vertsPerFacet;
-		_vertices = new Vector3[vertexCount];
-		_uvs = new Vector2[vertexCount];
-		_colors = new Color[vertexCount];
+		vertices = new Vector3[vertexCount];
+		uvs = new Vector2[vertexCount];
+		colors = new Color[vertexCount];
 	}
 
-	internal int facetCapacity
-	{
-		get { return _facetCapacity; }
-	}
-
-	public Vector3[] vertices
-	{
-		get { return _vertices; }
-	}
-
-	public Vector2[] uvs
-	{
-		get { return _uvs; }
-	}
-
-	public Color[] colors
-	{
-		get { return _colors; }
-	}
+	public Vector3[] vertices { get; private set; }
+	public Vector2[] uvs { get; private set; }
+	public Color[] colors { get; private set; }
 
 	public void HandleVertsChange()
 	{
-		vertsChangeCount++;
 	}
 }
