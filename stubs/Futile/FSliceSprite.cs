@@ -1,23 +1,14 @@
-// Stand-in for the Futile 2D framework's FSliceSprite: a nine-slice sprite of a given size (its width and height change the size, not the scale); drawn as one quad.
+// Stand-in for the Futile 2D framework's FSliceSprite: a nine-slice sprite of a given size (its width and height change the size, not the scale); drawn as one quad, so the insets are not kept.
 public class FSliceSprite : FSprite
 {
 	private float _sliceWidth;
 	private float _sliceHeight;
-	internal float insetTop;
-	internal float insetRight;
-	internal float insetBottom;
-	internal float insetLeft;
 
-	public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft) : base()
+	public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft)
 	{
 		_sliceWidth = width;
 		_sliceHeight = height;
-		this.insetTop = insetTop;
-		this.insetRight = insetRight;
-		this.insetBottom = insetBottom;
-		this.insetLeft = insetLeft;
 		Init(FFacetType.Quad, Futile.atlasManager.GetElementWithName(elementName), 1);
-		_isAlphaDirty = true;
 	}
 
 	internal override float contentWidth

@@ -14,7 +14,7 @@ public class FSprite : FFacetElementNode
 
 	private Vector2[] _localVertices = new Vector2[4];
 
-	protected FSprite() : base()
+	protected FSprite()
 	{
 	}
 
@@ -22,10 +22,9 @@ public class FSprite : FFacetElementNode
 	{
 	}
 
-	public FSprite(FAtlasElement element) : base()
+	public FSprite(FAtlasElement element)
 	{
 		Init(FFacetType.Quad, element, 1);
-		_isAlphaDirty = true;
 	}
 
 	// The size of the quad before scaling: the element's, unless a subclass says otherwise.

@@ -1,8 +1,9 @@
-// Stand-in for the published Futile extension FWipeSprite: a sprite that keeps its wipe amounts; no wipe is drawn.
+// Stand-in for the published Futile extension FWipeSprite: a sprite that keeps its top wipe amount (Screenshot reads it back); no wipe is drawn.
+using UnityEngine;
+
 public class FWipeSprite : FSprite
 {
 	private float _wipeTopAmount = 1;
-	private float _wipeBottomAmount = 1;
 
 	public FWipeSprite(string elementName) : base(elementName)
 	{
@@ -11,12 +12,11 @@ public class FWipeSprite : FSprite
 	public float wipeTopAmount
 	{
 		get { return _wipeTopAmount; }
-		set { _wipeTopAmount = System.Math.Max(0f, System.Math.Min(1f, value)); _isMeshDirty = true; }
+		set { _wipeTopAmount = Mathf.Clamp01(value); }
 	}
 
 	public float wipeBottomAmount
 	{
-		get { return _wipeBottomAmount; }
-		set { _wipeBottomAmount = System.Math.Max(0f, System.Math.Min(1f, value)); _isMeshDirty = true; }
+		set { }
 	}
 }
