@@ -14,11 +14,10 @@ public class FButton : FContainer, FSingleTouchableInterface
 	private bool _hasColors = false;
 	private Color _upColor = Color.white;
 	private Color _downColor = Color.white;
-	private bool _isHitRectSet = false;
-	private Rect _hitRect;
+	private Rect? _hitRect;
 	private bool _isTouchDown = false;
 
-	public FButton(string upElementName) : base()
+	public FButton(string upElementName)
 	{
 		_sprite = new FSprite(upElementName);
 		AddChild(_sprite);
@@ -38,12 +37,8 @@ public class FButton : FContainer, FSingleTouchableInterface
 	// In the sprite's own coordinates: the sprite's element rect unless set.
 	public Rect hitRect
 	{
-		get { return _isHitRectSet ? _hitRect : _sprite.localRect; }
-		set
-		{
-			_hitRect = value;
-			_isHitRectSet = true;
-		}
+		get { return _hitRect ?? _sprite.localRect; }
+		set { _hitRect = value; }
 	}
 
 	public virtual void SetColors(Color upColor, Color downColor)
@@ -51,7 +46,15 @@ public class FButton : FContainer, FSingleTouchableInterface
 		_hasColors = true;
 		_upColor = upColor;
 		_downColor = downColor;
-		_sprite.color = _isTouchDown ? _downColor : _upColor;
+		ShowColor(_isTouchDown);
+	}
+
+	private void ShowColor(bool isDown)
+	{
+		if (_hasColors)
+		{
+			_sprite.color = isDown ? _downColor : _upColor;
+		}
 	}
 
 	public virtual FLabel AddLabel(string fontName, string text, Color color)
@@ -73,17 +76,14 @@ public class FButton : FContainer, FSingleTouchableInterface
 		return point.x >= rect.xMin && point.x <= rect.xMax && point.y >= rect.yMin && point.y <= rect.yMax;
 	}
 
-	public virtual bool HandleSingleTouchBegan(FTouch touch)
+	public bool HandleSingleTouchBegan(FTouch touch)
 	{
 		if (!IsAncestryVisible() || !IsTouchInside(touch))
 		{
 			return false;
 		}
 		_isTouchDown = true;
-		if (_hasColors)
-		{
-			_sprite.color = _downColor;
-		}
+		ShowColor(true);
 		if (SignalPress != null)
 		{
 			SignalPress(this);
@@ -91,21 +91,15 @@ public class FButton : FContainer, FSingleTouchableInterface
 		return true;
 	}
 
-	public virtual void HandleSingleTouchMoved(FTouch touch)
+	public void HandleSingleTouchMoved(FTouch touch)
 	{
-		if (_hasColors)
-		{
-			_sprite.color = IsTouchInside(touch) ? _downColor : _upColor;
-		}
+		ShowColor(IsTouchInside(touch));
 	}
 
-	public virtual void HandleSingleTouchEnded(FTouch touch)
+	public void HandleSingleTouchEnded(FTouch touch)
 	{
 		_isTouchDown = false;
-		if (_hasColors)
-		{
-			_sprite.color = _upColor;
-		}
+		ShowColor(false);
 		if (IsTouchInside(touch))
 		{
 			if (SignalRelease != null)
@@ -122,13 +116,10 @@ public class FButton : FContainer, FSingleTouchableInterface
 		}
 	}
 
-	public virtual void HandleSingleTouchCanceled(FTouch touch)
+	public void HandleSingleTouchCanceled(FTouch touch)
 	{
 		_isTouchDown = false;
-		if (_hasColors)
-		{
-			_sprite.color = _upColor;
-		}
+		ShowColor(false);
 		if (SignalReleaseOutside != null)
 		{
 			SignalReleaseOutside(this);
