@@ -1,13 +1,4 @@
-// Stand-in for the Futile 2D framework's FAtlas: a named set of elements, read from a data file.
-using System.Collections.Generic;
-
+// Stand-in for the Futile 2D framework's FAtlas: an atlas that src only passes around; its elements are kept by FAtlasManager.
 public class FAtlas
 {
-	internal string name;
-	internal List<FAtlasElement> elements = new List<FAtlasElement>();
-
-	internal FAtlas(string name)
-	{
-		this.name = name;
-	}
 }

@@ -8,72 +8,72 @@ public class FAtlasManager
 {
 	private Dictionary<string, FAtlasElement> _elementsByName = new Dictionary<string, FAtlasElement>();
 	private Dictionary<string, FFont> _fontsByName = new Dictionary<string, FFont>();
-	private List<FAtlas> _atlases = new List<FAtlas>();
 
 	internal FAtlasManager()
 	{
-		FAtlas whiteAtlas = new FAtlas("Futile_White");
-		AddElement(whiteAtlas, new FAtlasElement("Futile_White", whiteAtlas, 16, 16));
-		_atlases.Add(whiteAtlas);
+		AddElement("Futile_White", new FAtlas(), 16, 16);
 	}
 
-	private void AddElement(FAtlas atlas, FAtlasElement element)
+	private void AddElement(string name, FAtlas atlas, float width, float height)
 	{
-		atlas.elements.Add(element);
-		_elementsByName[element.name] = element;
+		_elementsByName[name] = new FAtlasElement(name, atlas, width, height);
 	}
 
-	private static string LoadText(string path, string what)
+	// Gives the words of each line of Resources/<path>.txt to readLine, which says whether it understood them;
+	// empty lines and lines starting with # are skipped.
+	internal static void ReadDataFile(string path, string what, Func<string[], bool> readLine)
 	{
 		TextAsset asset = Resources.Load<TextAsset>(path);
 		if (asset == null)
 		{
 			throw new InvalidOperationException("Futile: no " + what + " data at Resources/" + path + ".txt");
 		}
-		return asset.text;
-	}
-
-	// Lines "NAME WIDTH HEIGHT"; empty lines and lines starting with # are skipped.
-	public FAtlas LoadAtlas(string atlasPath)
-	{
-		string text = LoadText(atlasPath, "atlas");
-		FAtlas atlas = new FAtlas(atlasPath);
-		string[] lines = text.Replace("\r", "").Split('\n');
+		string[] lines = asset.text.Replace("\r", "").Split('\n');
 		for (int i = 0; i < lines.Length; i++)
 		{
 			string line = lines[i].Trim();
-			if (line.Length == 0 || line.StartsWith("#"))
+			if (line.Length > 0 && !line.StartsWith("#") && !readLine(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
 			{
-				continue;
+				throw new FormatException("Futile: " + what + " data " + path + " line " + (i + 1) + " is not understood: " + line);
 			}
-			string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		}
+	}
+
+	internal static bool TryParseNumber(string text, out float value)
+	{
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+	}
+
+	// Lines "NAME WIDTH HEIGHT".
+	public FAtlas LoadAtlas(string atlasPath)
+	{
+		FAtlas atlas = new FAtlas();
+		ReadDataFile(atlasPath, "atlas", parts =>
+		{
 			float width;
 			float height;
-			if (parts.Length != 3
-				|| !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out width)
-				|| !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out height))
+			if (parts.Length != 3 || !TryParseNumber(parts[1], out width) || !TryParseNumber(parts[2], out height))
 			{
-				throw new FormatException("Futile: atlas data " + atlasPath + " line " + (i + 1) + " is not NAME WIDTH HEIGHT: " + line);
+				return false;
 			}
-			AddElement(atlas, new FAtlasElement(parts[0], atlas, width, height));
-		}
-		_atlases.Add(atlas);
+			AddElement(parts[0], atlas, width, height);
+			return true;
+		});
 		return atlas;
 	}
 
 	// One element of the texture's size; an element of that name already there is replaced.
 	public FAtlas LoadAtlasFromTexture(string name, Texture texture)
 	{
-		FAtlas atlas = new FAtlas(name);
-		AddElement(atlas, new FAtlasElement(name, atlas, texture.width, texture.height));
-		_atlases.Add(atlas);
+		FAtlas atlas = new FAtlas();
+		AddElement(name, atlas, texture.width, texture.height);
 		return atlas;
 	}
 
 	public FAtlasElement GetElementWithName(string elementName)
 	{
 		FAtlasElement element;
-		if (elementName != null && _elementsByName.TryGetValue(elementName, out element))
+		if (_elementsByName.TryGetValue(elementName, out element))
 		{
 			return element;
 		}
@@ -82,20 +82,18 @@ public class FAtlasManager
 
 	public bool DoesContainElementWithName(string elementName)
 	{
-		return elementName != null && _elementsByName.ContainsKey(elementName);
+		return _elementsByName.ContainsKey(elementName);
 	}
 
 	public void LoadFont(string name, string elementName, string configPath, float offsetX, float offsetY, FTextParams textParams)
 	{
-		FAtlasElement element = GetElementWithName(elementName);
-		string text = LoadText(configPath, "font");
-		_fontsByName[name] = new FFont(name, element, text, configPath, textParams);
+		_fontsByName[name] = new FFont(configPath, textParams);
 	}
 
 	internal FFont GetFontWithName(string fontName)
 	{
 		FFont font;
-		if (fontName != null && _fontsByName.TryGetValue(fontName, out font))
+		if (_fontsByName.TryGetValue(fontName, out font))
 		{
 			return font;
 		}
