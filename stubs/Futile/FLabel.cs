@@ -6,19 +6,16 @@ public class FLabel : FNode
 	private FFont _font;
 	private string _text;
 	private FTextParams _textParams;
-	private float _anchorX = 0.5f;
-	private float _anchorY = 0.5f;
-	private Color _color = Color.white;
 
 	public FLabel(string fontName, string text) : this(fontName, text, new FTextParams())
 	{
 	}
 
-	public FLabel(string fontName, string text, FTextParams textParams) : base()
+	public FLabel(string fontName, string text, FTextParams textParams)
 	{
 		_font = Futile.atlasManager.GetFontWithName(fontName);
 		_text = text ?? "";
-		_textParams = textParams ?? new FTextParams();
+		_textParams = textParams;
 	}
 
 	public virtual string text
@@ -27,23 +24,9 @@ public class FLabel : FNode
 		set { _text = value ?? ""; }
 	}
 
-	public float anchorX
-	{
-		get { return _anchorX; }
-		set { _anchorX = value; }
-	}
-
-	public float anchorY
-	{
-		get { return _anchorY; }
-		set { _anchorY = value; }
-	}
-
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
+	public float anchorX { get; set; } = 0.5f;
+	public float anchorY { get; set; } = 0.5f;
+	public Color color { get; set; } = Color.white;
 
 	// In the label's own coordinates: the widest line by the lines' height, placed by the anchor.
 	public Rect textRect
@@ -58,7 +41,7 @@ public class FLabel : FNode
 			}
 			float lineSpacing = _font.textParams.lineHeightOffset + _textParams.lineHeightOffset;
 			float height = lines.Length * _font.lineHeight + (lines.Length - 1) * lineSpacing;
-			return new Rect(-_anchorX * width, -_anchorY * height, width, height);
+			return new Rect(-anchorX * width, -anchorY * height, width, height);
 		}
 	}
 }

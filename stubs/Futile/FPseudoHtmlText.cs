@@ -1,6 +1,6 @@
 // Stand-in for the published Futile extension FPseudoHtmlText: text with its tags dropped, wrapped at a width and centred, as one label.
+using System;
 using System.Collections.Generic;
-using System.Text;
 using System.Text.RegularExpressions;
 
 public enum PseudoHtmlTextAlign
@@ -12,11 +12,11 @@ public class FPseudoHtmlText : FContainer
 {
 	private FLabel _label;
 
-	public FPseudoHtmlText(string fontName, string text, FTextParams textParams, float maxWidth, PseudoHtmlTextAlign align, float lineHeightDelta, object data) : base()
+	public FPseudoHtmlText(string fontName, string text, FTextParams textParams, float maxWidth, PseudoHtmlTextAlign align, float lineHeightDelta, object data)
 	{
 		this.data = data;
 		FFont font = Futile.atlasManager.GetFontWithName(fontName);
-		string plain = Regex.Replace(text ?? "", "<[^>]*>", "");
+		string plain = Regex.Replace(text, "<[^>]*>", "");
 		_label = new FLabel(fontName, Wrap(font, plain, maxWidth), textParams);
 		AddChild(_label);
 	}
@@ -26,27 +26,21 @@ public class FPseudoHtmlText : FContainer
 		List<string> lines = new List<string>();
 		foreach (string paragraph in text.Replace("\r", "").Split('\n'))
 		{
-			StringBuilder line = new StringBuilder();
-			foreach (string word in paragraph.Split(' '))
+			string line = "";
+			foreach (string word in paragraph.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				if (word.Length == 0)
-				{
-					continue;
-				}
 				string candidate = line.Length == 0 ? word : line + " " + word;
 				if (line.Length > 0 && font.MeasureLine(candidate) > maxWidth)
 				{
-					lines.Add(line.ToString());
-					line.Clear();
-					line.Append(word);
+					lines.Add(line);
+					line = word;
 				}
 				else
 				{
-					line.Clear();
-					line.Append(candidate);
+					line = candidate;
 				}
 			}
-			lines.Add(line.ToString());
+			lines.Add(line);
 		}
 		return string.Join("\n", lines);
 	}

@@ -2,8 +2,4 @@
 public class FTextParams
 {
 	public float lineHeightOffset = 0;
-
-	public FTextParams()
-	{
-	}
 }
