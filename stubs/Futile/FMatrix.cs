@@ -51,11 +51,6 @@ public class FMatrix
 		ty = nty;
 	}
 
-	internal bool HasSameValues(FMatrix other)
-	{
-		return a == other.a && b == other.b && c == other.c && d == other.d && tx == other.tx && ty == other.ty;
-	}
-
 	internal Vector2 Apply(Vector2 point)
 	{
 		return new Vector2(a * point.x + c * point.y + tx, b * point.x + d * point.y + ty);
@@ -76,8 +71,7 @@ public class FMatrix
 
 	public void ApplyVector3FromLocalVector2(ref Vector3 outVector, Vector2 localVector, float z)
 	{
-		outVector.x = a * localVector.x + c * localVector.y + tx;
-		outVector.y = b * localVector.x + d * localVector.y + ty;
-		outVector.z = z;
+		Vector2 point = Apply(localVector);
+		outVector = new Vector3(point.x, point.y, z);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Futile 2D framework's FShader: a named shader, nothing compiled.
+// Stand-in for the Futile 2D framework's FShader: nothing is compiled or drawn, so it keeps neither its name nor its shader.
 using UnityEngine;
 
 public class FShader
@@ -6,12 +6,7 @@ public class FShader
 	public static FShader Additive = new FShader("Additive", Shader.Find("Futile/Additive"));
 	public static FShader SolidColored = new FShader("SolidColored", Shader.Find("Futile/SolidColored"));
 
-	internal string name;
-	internal Shader shader;
-
 	public FShader(string name, Shader shader)
 	{
-		this.name = name;
-		this.shader = shader;
 	}
 }
