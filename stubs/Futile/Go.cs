@@ -33,24 +33,13 @@ public static class Go
 	{
 		foreach (Tween tween in _tweens.ToArray())
 		{
-			if (tween.isComplete)
-			{
-				continue;
-			}
 			if (tween.Tick(deltaTime))
 			{
 				foreach (Tween other in _tweens)
 				{
-					if (other != tween && other.isStarted && !other.isComplete && other.target == tween.target)
+					if (other != tween && other.isStarted && !other.isComplete && other.target == tween.target && other.SharesPropertyWith(tween))
 					{
-						foreach (string name in tween.propertyNames)
-						{
-							if (other.TweensProperty(name))
-							{
-								other.Kill();
-								break;
-							}
-						}
+						other.Kill();
 					}
 				}
 			}

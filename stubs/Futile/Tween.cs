@@ -24,13 +24,9 @@ public class Tween
 
 	internal Tween(object target, float duration, TweenConfig config)
 	{
-		if (target == null)
-		{
-			throw new ArgumentNullException("target", "GoKit: Go.to needs a target");
-		}
 		_target = target;
 		_duration = duration;
-		_config = config ?? new TweenConfig();
+		_config = config;
 		foreach (TweenConfig.FloatProperty propertyConfig in _config.floatProperties)
 		{
 			PropertyTween propertyTween = new PropertyTween();
@@ -84,27 +80,9 @@ public class Tween
 		get { return _isStarted; }
 	}
 
-	internal bool TweensProperty(string name)
+	internal bool SharesPropertyWith(Tween other)
 	{
-		foreach (PropertyTween propertyTween in _properties)
-		{
-			if (propertyTween.config.name == name)
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	internal IEnumerable<string> propertyNames
-	{
-		get
-		{
-			foreach (PropertyTween propertyTween in _properties)
-			{
-				yield return propertyTween.config.name;
-			}
-		}
+		return _properties.Exists(mine => other._properties.Exists(theirs => theirs.config.name == mine.config.name));
 	}
 
 	private float GetValue(PropertyTween propertyTween)

@@ -15,10 +15,6 @@ public class TweenConfig
 	internal EaseType easeType = EaseType.Linear;
 	internal bool removesTargetWhenComplete = false;
 
-	public TweenConfig()
-	{
-	}
-
 	// Tweens the named float property or field to endValue, or by endValue when isRelative.
 	public TweenConfig floatProp(string propertyName, float endValue, bool isRelative = false)
 	{
