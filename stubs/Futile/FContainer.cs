@@ -24,8 +24,7 @@ public class FContainer : FNode
 		node.MarkDirty();
 		if (_isOnStage)
 		{
-			node.SetStage(_stage);
-			node.HandleAddedToStage();
+			node.AddToStage(_stage);
 			HandleOrderChanged();
 		}
 	}
@@ -105,8 +104,7 @@ public class FContainer : FNode
 		{
 			if (node._container == this && !node.isOnStageInternal)
 			{
-				node.SetStage(_stage);
-				node.HandleAddedToStage();
+				node.AddToStage(_stage);
 			}
 		}
 	}

@@ -196,9 +196,10 @@ public class FNode
 		UnsubscribeFromUpdate();
 	}
 
-	internal void SetStage(FStage stage)
+	internal void AddToStage(FStage stage)
 	{
 		_stage = stage;
+		HandleAddedToStage();
 	}
 
 	internal bool isOnStageInternal
@@ -230,7 +231,7 @@ public class FNode
 
 	private void SubscribeToUpdate()
 	{
-		if (_updateSource == null && Futile.instance != null)
+		if (_updateSource == null)
 		{
 			_updateSource = Futile.instance;
 			_updateSource.SignalUpdate += _updateDelegate;
