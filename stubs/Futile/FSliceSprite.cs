@@ -23,7 +23,6 @@ public class FSliceSprite : FSprite
 
 	public override float width
 	{
-		get { return scaleX * _sliceWidth; }
 		set
 		{
 			_sliceWidth = scaleX != 0 ? value / scaleX : value;
@@ -33,7 +32,6 @@ public class FSliceSprite : FSprite
 
 	public override float height
 	{
-		get { return scaleY * _sliceHeight; }
 		set
 		{
 			_sliceHeight = scaleY != 0 ? value / scaleY : value;

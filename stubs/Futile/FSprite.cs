@@ -51,7 +51,6 @@ public class FSprite : FFacetElementNode
 
 	internal override void HandleElementChanged()
 	{
-		_areLocalVerticesDirty = true;
 		UpdateLocalVertices();
 	}
 
@@ -139,27 +138,13 @@ public class FSprite : FFacetElementNode
 	public virtual float width
 	{
 		get { return scaleX * contentWidth; }
-		set
-		{
-			float content = contentWidth;
-			if (content != 0)
-			{
-				scaleX = value / content;
-			}
-		}
+		set { scaleX = value / contentWidth; }
 	}
 
 	public virtual float height
 	{
 		get { return scaleY * contentHeight; }
-		set
-		{
-			float content = contentHeight;
-			if (content != 0)
-			{
-				scaleY = value / content;
-			}
-		}
+		set { scaleY = value / contentHeight; }
 	}
 
 	public float anchorY
