@@ -46,10 +46,6 @@ public class RXScroller
 
 	public void UpdateDrag(float touchPos)
 	{
-		if (!_isDragging)
-		{
-			BeginDrag(touchPos);
-		}
 		float target = _dragStartPos - (touchPos - _dragStartTouch);
 		if (target < lowBound)
 		{
@@ -69,14 +65,13 @@ public class RXScroller
 		_isDragging = false;
 	}
 
-	// Once a frame; true while the position is still changing.
-	public bool Update()
+	// Once a frame.
+	public void Update()
 	{
 		if (_isDragging)
 		{
-			return false;
+			return;
 		}
-		float oldPos = _pos;
 		_pos += _speed;
 		_speed *= FRICTION;
 		if (System.Math.Abs(_speed) < 0.01f)
@@ -101,7 +96,6 @@ public class RXScroller
 				_pos = highBound;
 			}
 		}
-		return _pos != oldPos;
 	}
 
 	public void SetPos(float pos)
