@@ -16,13 +16,12 @@ namespace JsonFx.Json
 
 		public static T Deserialize<T>(string value)
 		{
-			return JsonConvert.DeserializeObject<T>(value, JsonNewtonsoft.Settings(null));
+			return new JsonReader(value, new JsonReaderSettings()).Deserialize<T>();
 		}
 
 		public T Deserialize<T>()
 		{
-			JsonSerializerSettings settings = _settings != null ? _settings.ToNewtonsoft() : JsonNewtonsoft.Settings(null);
-			return JsonConvert.DeserializeObject<T>(_input, settings);
+			return JsonConvert.DeserializeObject<T>(_input, _settings.newtonsoft);
 		}
 	}
 }

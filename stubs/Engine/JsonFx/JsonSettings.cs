@@ -1,56 +1,29 @@
 // Stand-in for JsonFx's JsonReaderSettings and JsonWriterSettings (JsonFx.Json): hold the converters handed to Newtonsoft.Json.
-using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace JsonFx.Json
 {
-	public class JsonReaderSettings
+	public class JsonReaderSettings : JsonSettings
 	{
-		internal List<JsonConverter> converters = new List<JsonConverter>();
-
-		public void AddTypeConverter(JsonConverter converter)
-		{
-			converters.Add(converter);
-		}
-
-		internal JsonSerializerSettings ToNewtonsoft()
-		{
-			return JsonNewtonsoft.Settings(converters);
-		}
 	}
 
-	public class JsonWriterSettings
+	public class JsonWriterSettings : JsonSettings
 	{
-		internal List<JsonConverter> converters = new List<JsonConverter>();
-
-		public void AddTypeConverter(JsonConverter converter)
-		{
-			converters.Add(converter);
-		}
-
-		internal JsonSerializerSettings ToNewtonsoft()
-		{
-			return JsonNewtonsoft.Settings(converters);
-		}
 	}
 
-	internal static class JsonNewtonsoft
+	public abstract class JsonSettings
 	{
 		// As JsonFx does: strings stay strings until a converter or a DateTime member reads them,
 		// and a member's initial collection is replaced, not added to.
-		internal static JsonSerializerSettings Settings(List<JsonConverter> converters)
+		internal JsonSerializerSettings newtonsoft = new JsonSerializerSettings
 		{
-			JsonSerializerSettings settings = new JsonSerializerSettings();
-			settings.DateParseHandling = DateParseHandling.None;
-			settings.ObjectCreationHandling = ObjectCreationHandling.Replace;
-			if (converters != null)
-			{
-				foreach (JsonConverter converter in converters)
-				{
-					settings.Converters.Add(converter);
-				}
-			}
-			return settings;
+			DateParseHandling = DateParseHandling.None,
+			ObjectCreationHandling = ObjectCreationHandling.Replace
+		};
+
+		public void AddTypeConverter(JsonConverter converter)
+		{
+			newtonsoft.Converters.Add(converter);
 		}
 	}
 }

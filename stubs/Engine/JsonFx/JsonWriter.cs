@@ -17,8 +17,7 @@ namespace JsonFx.Json
 
 		public void Write(object value)
 		{
-			JsonSerializerSettings settings = _settings != null ? _settings.ToNewtonsoft() : JsonNewtonsoft.Settings(null);
-			_output.Append(JsonConvert.SerializeObject(value, settings));
+			_output.Append(JsonConvert.SerializeObject(value, _settings.newtonsoft));
 		}
 	}
 }
