@@ -88,7 +88,7 @@ namespace Heyzap
 			}
 			Console.Out.WriteLine("Heyzap: incentivized video shown");
 			_videoAvailable = false;
-			if (_reporter == null || !MonoBehaviour.behaviours.Contains(_reporter))
+			if (_reporter == null)
 			{
 				_reporter = new Reporter();
 			}
@@ -114,19 +114,15 @@ namespace Heyzap
 
 			private void Update()
 			{
-				if (_pending.Count == 0 || Time.time == _shownAt)
+				if (Time.time == _shownAt)
 				{
 					return;
 				}
-				string[] states = _pending.ToArray();
-				_pending.Clear();
-				foreach (string state in states)
+				foreach (string state in _pending)
 				{
-					if (_listener != null)
-					{
-						_listener(state, "");
-					}
+					_listener(state, "");
 				}
+				_pending.Clear();
 			}
 		}
 	}

@@ -5,10 +5,11 @@ public class UniRate
 {
 	public delegate bool ShouldUniRatePromptForRatingDelegate();
 
+	// It never prompts, so it keeps no handlers.
 	public event ShouldUniRatePromptForRatingDelegate ShouldUniRatePromptForRating
 	{
-		add { _shouldPrompt += value; }
-		remove { _shouldPrompt -= value; }
+		add { }
+		remove { }
 	}
 
 	public string messageTitle;
@@ -18,7 +19,6 @@ public class UniRate
 	public string remindButtonLabel;
 
 	private static UniRate _instance;
-	private ShouldUniRatePromptForRatingDelegate _shouldPrompt;
 	private int _eventCount;
 
 	public static UniRate Instance
