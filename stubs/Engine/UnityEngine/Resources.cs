@@ -7,57 +7,41 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
+		// T is TextAsset (a .txt file) or AudioClip (a .wav file).
 		public static T Load<T>(string path) where T : class
 		{
-			string root = Path.Combine(AppContext.BaseDirectory, "Resources");
-			if (typeof(T) == typeof(TextAsset))
+			bool audio = typeof(T) == typeof(AudioClip);
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + (audio ? ".wav" : ".txt"));
+			if (!File.Exists(file))
 			{
-				string file = Path.Combine(root, path + ".txt");
-				if (!File.Exists(file))
-				{
-					return null;
-				}
-				return new TextAsset(File.ReadAllText(file)) as T;
+				return null;
 			}
-			if (typeof(T) == typeof(AudioClip))
+			if (audio)
 			{
-				string file = Path.Combine(root, path + ".wav");
-				if (!File.Exists(file))
-				{
-					return null;
-				}
-				return new AudioClip(Path.GetFileName(path), WavLength(File.ReadAllBytes(file))) as T;
+				return new AudioClip(WavLength(File.ReadAllBytes(file))) as T;
 			}
-			return null;
+			return new TextAsset(File.ReadAllText(file)) as T;
 		}
 
-		// Seconds of sound: the data chunk's size over the fmt chunk's byte rate; 0 if the header is not understood.
+		// Seconds of sound: the data chunk's size over the fmt chunk's byte rate.
 		private static float WavLength(byte[] bytes)
 		{
-			if (bytes.Length < 12 || Encoding.ASCII.GetString(bytes, 0, 4) != "RIFF" || Encoding.ASCII.GetString(bytes, 8, 4) != "WAVE")
-			{
-				return 0f;
-			}
-			uint byteRate = 0;
-			long dataSize = -1;
-			long offset = 12;
+			int byteRate = 0;
+			int dataSize = 0;
+			int offset = 12;
 			while (offset + 8 <= bytes.Length)
 			{
-				string id = Encoding.ASCII.GetString(bytes, (int)offset, 4);
-				long size = BitConverter.ToUInt32(bytes, (int)offset + 4);
-				if (id == "fmt " && offset + 20 <= bytes.Length)
+				string id = Encoding.ASCII.GetString(bytes, offset, 4);
+				int size = BitConverter.ToInt32(bytes, offset + 4);
+				if (id == "fmt ")
 				{
-					byteRate = BitConverter.ToUInt32(bytes, (int)offset + 16);
+					byteRate = BitConverter.ToInt32(bytes, offset + 16);
 				}
 				else if (id == "data")
 				{
-					dataSize = Math.Min(size, bytes.Length - (offset + 8));
+					dataSize = size;
 				}
 				offset += 8 + size + (size & 1);
-			}
-			if (byteRate == 0 || dataSize < 0)
-			{
-				return 0f;
 			}
 			return (float)dataSize / byteRate;
 		}
