@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's MonoBehaviour (UnityEngine): a plain base class; the player sends it the frame's messages.
-using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -17,40 +15,17 @@ namespace UnityEngine
 			behaviours.Add(this);
 		}
 
+		// Calls this object's method of that name, public or not, if it has one taking that many arguments.
 		public void SendMessage(string methodName, params object[] args)
 		{
-			if (args == null)
+			foreach (MethodInfo method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				args = new object[0];
-			}
-			MethodInfo method = FindMethod(GetType(), methodName, args.Length);
-			if (method == null)
-			{
-				return;
-			}
-			try
-			{
-				method.Invoke(this, args);
-			}
-			catch (TargetInvocationException e)
-			{
-				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
-		}
-
-		private static MethodInfo FindMethod(Type type, string name, int argumentCount)
-		{
-			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-			{
-				foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (method.Name == methodName && method.GetParameters().Length == args.Length)
 				{
-					if (method.Name == name && method.GetParameters().Length == argumentCount)
-					{
-						return method;
-					}
+					method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
+					return;
 				}
 			}
-			return null;
 		}
 	}
 }
