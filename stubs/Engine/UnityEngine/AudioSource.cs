@@ -40,7 +40,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!_played || _paused || clip == null || Time.time < _startTime)
+				if (!_played || _paused || Time.time < _startTime)
 				{
 					return false;
 				}
@@ -50,20 +50,7 @@ namespace UnityEngine
 
 		public static List<AudioSource> audible
 		{
-			get
-			{
-				// Sources that are done, or paused, leave the list of started ones.
-				_started.RemoveAll(source => source._paused || source.clip == null || (!source.isPlaying && Time.time >= source._startTime));
-				List<AudioSource> playing = new List<AudioSource>();
-				foreach (AudioSource source in _started)
-				{
-					if (source.isPlaying && source.volume > 0f)
-					{
-						playing.Add(source);
-					}
-				}
-				return playing;
-			}
+			get { return _started.FindAll(source => source.isPlaying && source.volume > 0f); }
 		}
 	}
 }
