@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's PlayerPrefs (UnityEngine): kept in PlayerPrefs.txt under persistentDataPath.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -10,7 +12,7 @@ namespace UnityEngine
 	{
 		private const string _fileName = "PlayerPrefs.txt";
 
-		private static Dictionary<string, object> _values = new Dictionary<string, object>();
+		private static Dictionary<string, object> _values;
 		private static string _loadedFolder;
 
 		public static void SetInt(string key, int value)
@@ -30,7 +32,7 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value)
 		{
-			Values()[key] = value ?? "";
+			Values()[key] = value;
 		}
 
 		public static string GetString(string key)
@@ -53,21 +55,18 @@ namespace UnityEngine
 			Values().Remove(key);
 		}
 
-		// One entry a line: "i" or "s", a tab, the key, a tab, the value (both escaped).
+		// One entry a line: "i" or "s", a tab, the key, a tab, the value (both escaped as Regex.Unescape reads them).
 		public static void Save()
 		{
-			Dictionary<string, object> values = Values();
 			StringBuilder sb = new StringBuilder();
-			foreach (KeyValuePair<string, object> pair in values)
+			foreach (KeyValuePair<string, object> pair in Values())
 			{
 				sb.Append(pair.Value is int ? "i" : "s");
 				sb.Append('\t').Append(Escape(pair.Key));
-				sb.Append('\t').Append(Escape(pair.Value is int ? ((int)pair.Value).ToString(CultureInfo.InvariantCulture) : (string)pair.Value));
+				sb.Append('\t').Append(Escape(Convert.ToString(pair.Value, CultureInfo.InvariantCulture)));
 				sb.Append('\n');
 			}
-			string path = Path.Combine(_loadedFolder, _fileName);
-			File.WriteAllText(path + ".tmp", sb.ToString());
-			File.Move(path + ".tmp", path, true);
+			File.WriteAllText(Path.Combine(_loadedFolder, _fileName), sb.ToString());
 		}
 
 		private static Dictionary<string, object> Values()
@@ -83,21 +82,8 @@ namespace UnityEngine
 					foreach (string line in File.ReadAllLines(path))
 					{
 						string[] parts = line.Split('\t');
-						if (parts.Length != 3)
-						{
-							continue;
-						}
-						string key = Unescape(parts[1]);
-						string value = Unescape(parts[2]);
-						int number;
-						if (parts[0] == "i" && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-						{
-							_values[key] = number;
-						}
-						else if (parts[0] == "s")
-						{
-							_values[key] = value;
-						}
+						string value = Regex.Unescape(parts[2]);
+						_values[Regex.Unescape(parts[1])] = parts[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture) : value;
 					}
 				}
 			}
@@ -107,26 +93,6 @@ namespace UnityEngine
 		private static string Escape(string text)
 		{
 			return text.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-		}
-
-		private static string Unescape(string text)
-		{
-			StringBuilder sb = new StringBuilder(text.Length);
-			for (int i = 0; i < text.Length; i++)
-			{
-				char c = text[i];
-				if (c == '\\' && i + 1 < text.Length)
-				{
-					i++;
-					char next = text[i];
-					sb.Append(next == 't' ? '\t' : next == 'n' ? '\n' : next == 'r' ? '\r' : next);
-				}
-				else
-				{
-					sb.Append(c);
-				}
-			}
-			return sb.ToString();
 		}
 	}
 }
