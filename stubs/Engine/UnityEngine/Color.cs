@@ -10,12 +10,8 @@ namespace UnityEngine
 		public float b;
 		public float a;
 
-		public Color(float r, float g, float b)
+		public Color(float r, float g, float b) : this(r, g, b, 1f)
 		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = 1f;
 		}
 
 		public Color(float r, float g, float b, float a)
