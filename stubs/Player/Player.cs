@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's player: a 320x480 phone screen, the scene's components and the
-// frame loop, driven by commands.
+// Stand-in for the Unity engine's player: the scene's components and the frame loop, driven by commands.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,9 +12,6 @@ public class Player
 
 	public Player()
 	{
-		Screen.width = 320;
-		Screen.height = 480;
-
 		new Futile();
 		new QubesMain();
 	}
@@ -108,9 +104,7 @@ public class Player
 		return Futile.instance.DescribeScreen();
 	}
 
-	/// <summary>
-	/// Runs one command line and gives back what it prints.
-	/// </summary>
+	// Runs one command line and gives back what it prints.
 	public List<string> Run(string line)
 	{
 		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
