@@ -72,6 +72,8 @@ public class FMatrix
 	public void ApplyVector3FromLocalVector2(ref Vector3 outVector, Vector2 localVector, float z)
 	{
 		Vector2 point = Apply(localVector);
-		outVector = new Vector3(point.x, point.y, z);
+		outVector.x = point.x;
+		outVector.y = point.y;
+		outVector.z = z;
 	}
 }
