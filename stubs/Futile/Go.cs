@@ -17,10 +17,8 @@ public static class Go
 
 	public static Tween to(object target, float duration, TweenConfig config)
 	{
-		// A new run of the player has a fresh component list: the tweens of the old run go with its ticker.
-		if (_ticker == null || !MonoBehaviour.behaviours.Contains(_ticker))
+		if (_ticker == null)
 		{
-			_tweens.Clear();
 			_ticker = new Ticker();
 		}
 		Tween tween = new Tween(target, duration, config);
