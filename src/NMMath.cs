@@ -17,18 +17,17 @@ public static class NMMath
 
 	public static float Merge(this float current, float target, float speed)
 	{
-		float step = MathF.Abs(speed);
 		if (current < target)
 		{
-			return MathF.Min(current + step, target);
+			return MathF.Min(current + speed, target);
 		}
-		return MathF.Max(current - step, target);
+		return MathF.Max(current - speed, target);
 	}
 
 	// An S from 0 at 0 to 1 at 1.
 	public static float Sig_curve(float value)
 	{
-		float t = Clamp01(value);
+		float t = Mathf.Clamp01(value);
 		return t * t * (3f - 2f * t);
 	}
 
@@ -93,7 +92,7 @@ public static class NMMath
 
 	public static float Lerp_clamp_ease(float from, float to, float t, int easeMethod)
 	{
-		return Lerp(from, to, Ease(Clamp01(t), easeMethod));
+		return Lerp(from, to, Ease(Mathf.Clamp01(t), easeMethod));
 	}
 
 	public static float calcDistance(float x1, float y1, float x2, float y2)
@@ -130,18 +129,5 @@ public static class NMMath
 			default:
 				return t;
 		}
-	}
-
-	private static float Clamp01(float value)
-	{
-		if (value < 0f)
-		{
-			return 0f;
-		}
-		if (value > 1f)
-		{
-			return 1f;
-		}
-		return value;
 	}
 }

@@ -7,10 +7,6 @@ public static class NMRandom
 	// In [0, max).
 	public static int Int(int max)
 	{
-		if (max <= 0)
-		{
-			return 0;
-		}
 		return _random.Next(max);
 	}
 
@@ -28,10 +24,6 @@ public static class NMRandom
 	// In [min, max), like Unity's Random.Range for ints.
 	public static int Range(int min, int max)
 	{
-		if (max <= min)
-		{
-			return min;
-		}
 		return _random.Next(min, max);
 	}
 }

@@ -5,13 +5,11 @@ public class ObjectPool<T>
 {
 	private Func<T> _factory;
 	private List<T> _free = new List<T>();
-	private List<T> _objects = new List<T>();
 
-	public ObjectPool(Func<T> factory) : this(factory, 0)
-	{
-	}
+	// The items handed out and not yet put back, in the order they were handed out.
+	public readonly List<T> objects = new List<T>();
 
-	public ObjectPool(Func<T> factory, int initialCount)
+	public ObjectPool(Func<T> factory, int initialCount = 0)
 	{
 		_factory = factory;
 		for (int i = 0; i < initialCount; i++)
@@ -32,25 +30,13 @@ public class ObjectPool<T>
 		{
 			item = _factory();
 		}
-		_objects.Add(item);
+		objects.Add(item);
 		return item;
 	}
 
 	public void PutObject(T item)
 	{
-		_objects.Remove(item);
-		if (!_free.Contains(item))
-		{
-			_free.Add(item);
-		}
-	}
-
-	// The items handed out and not yet put back, in the order they were handed out.
-	public List<T> objects
-	{
-		get
-		{
-			return _objects;
-		}
+		objects.Remove(item);
+		_free.Add(item);
 	}
 }

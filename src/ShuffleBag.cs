@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 public class ShuffleBag<T>
@@ -11,21 +10,13 @@ public class ShuffleBag<T>
 	{
 		for (int i = 0; i < count; i++)
 		{
-			_items.Add(item);
-			int last = _items.Count - 1;
-			_items[last] = _items[_remaining];
-			_items[_remaining] = item;
-			_remaining++;
+			_items.Insert(_remaining++, item);
 		}
 	}
 
 	public T Next()
 	{
-		if (_items.Count == 0)
-		{
-			throw new InvalidOperationException("ShuffleBag is empty");
-		}
-		if (_remaining <= 0)
+		if (_remaining == 0)
 		{
 			_remaining = _items.Count;
 		}

@@ -19,10 +19,6 @@ public class StateMachine
 	// Runs the handler of the current state for this event; nothing when it has none.
 	public void HandleEvent(int eventId)
 	{
-		if (state < 0 || state >= _handlers.GetLength(0) || eventId < 0 || eventId >= _handlers.GetLength(1))
-		{
-			return;
-		}
 		Action action = _handlers[state, eventId];
 		if (action != null)
 		{
