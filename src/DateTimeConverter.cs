@@ -7,33 +7,17 @@ public class DateTimeConverter : JsonFx.Json.JsonConverter
 {
 	public override bool CanConvert(Type objectType)
 	{
-		return objectType == typeof(DateTime) || objectType == typeof(DateTime?);
+		return objectType == typeof(DateTime);
 	}
 
 	public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 	{
-		if (value == null)
-		{
-			writer.WriteNull();
-			return;
-		}
 		writer.WriteValue(((DateTime)value).ToString("o", CultureInfo.InvariantCulture));
 	}
 
+	// The JSON readers leave dates as strings.
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 	{
-		if (reader.TokenType == JsonToken.Null)
-		{
-			if (objectType == typeof(DateTime?))
-			{
-				return null;
-			}
-			return default(DateTime);
-		}
-		if (reader.Value is DateTime)
-		{
-			return (DateTime)reader.Value;
-		}
-		return DateTime.Parse(Convert.ToString(reader.Value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+		return DateTime.Parse((string)reader.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 	}
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 
 public class LocalAchievements
 {
 	private const string _keyAchievements = "Achievements";
 
-	private static LocalAchievements _instance = null;
+	private static LocalAchievements _instance;
 
 	// The thresholds. Baller is absent: it needs every ball, counted from BallData when checked.
 	private static readonly Dictionary<Achievements, int> _valuesNeeded = new Dictionary<Achievements, int>()
@@ -34,41 +33,17 @@ public class LocalAchievements
 		{ Achievements.Million, 1000000 }
 	};
 
+	// One per achievement, in the order of the enum, so an achievement's value is its index.
 	private List<LocalAchievement> _achievements = new List<LocalAchievement>();
-	private Dictionary<Achievements, LocalAchievement> _achievementsById = new Dictionary<Achievements, LocalAchievement>();
 
 	public LocalAchievements()
 	{
-		Init();
+		Init(new LocalAchievement[0]);
 	}
 
 	public void Load()
 	{
-		_achievements.Clear();
-		_achievementsById.Clear();
-
-		SavedData achievementsSaved = SavedData.Load(_keyAchievements);
-		if (achievementsSaved != null)
-		{
-			try
-			{
-				LocalAchievement[] containers = JsonReader.Deserialize<LocalAchievement[]>(achievementsSaved.decryptedData);
-				foreach (LocalAchievement eachAchievement in containers)
-				{
-					if (eachAchievement != null && Enum.IsDefined(typeof(Achievements), eachAchievement.achievementId) && !_achievementsById.ContainsKey(eachAchievement.achievementId))
-					{
-						_achievementsById.Add(eachAchievement.achievementId, eachAchievement);
-					}
-				}
-			}
-			catch (Exception e)
-			{
-				Debug.Log(string.Empty + e);
-				_achievementsById.Clear();
-			}
-		}
-
-		Init();
+		Init(SavedData.Load<LocalAchievement[]>(_keyAchievements) ?? new LocalAchievement[0]);
 	}
 
 	public void Save()
@@ -101,11 +76,6 @@ public class LocalAchievements
 	// The mean of the reported percentages, 0 to 100.
 	public float CalcCompletion()
 	{
-		if (_achievements.Count == 0)
-		{
-			return 0;
-		}
-
 		float total = 0;
 		foreach (LocalAchievement achievement in _achievements)
 		{
@@ -116,7 +86,7 @@ public class LocalAchievements
 
 	public LocalAchievement GetAchievement(Achievements achievementId)
 	{
-		return _achievementsById[achievementId];
+		return _achievements[(int)achievementId];
 	}
 
 	public string GetAchievementText(Achievements achievementId)
@@ -125,18 +95,17 @@ public class LocalAchievements
 		return string.Format(text, ValueNeeded(achievementId).ToString("#,##0"));
 	}
 
-	// Keeps one entry per achievement, in the order of the enum, with today's thresholds.
-	private void Init()
+	// The saved entries where there are any, with today's thresholds.
+	private void Init(LocalAchievement[] saved)
 	{
 		_achievements.Clear();
 		foreach (Achievements achievementId in Enum.GetValues(typeof(Achievements)))
 		{
-			LocalAchievement achievement;
-			if (!_achievementsById.TryGetValue(achievementId, out achievement))
+			LocalAchievement achievement = Array.Find(saved, a => a.achievementId == achievementId);
+			if (achievement == null)
 			{
 				achievement = new LocalAchievement();
 				achievement.achievementId = achievementId;
-				_achievementsById.Add(achievementId, achievement);
 			}
 			achievement.valueNeeded = ValueNeeded(achievementId);
 			_achievements.Add(achievement);

@@ -1,3 +1,4 @@
+using System;
 using System.Text;
 using JsonFx.Json;
 using UnityEngine;
@@ -5,19 +6,11 @@ using UnityEngine;
 // A value kept in PlayerPrefs under a key: a string as it is, anything else as JSON.
 public class SavedData
 {
-	private string _decryptedData;
+	public readonly string decryptedData;
 
 	private SavedData(string data)
 	{
-		_decryptedData = data;
-	}
-
-	public string decryptedData
-	{
-		get
-		{
-			return _decryptedData;
-		}
+		decryptedData = data;
 	}
 
 	// Null when nothing is saved under the key.
@@ -28,6 +21,27 @@ public class SavedData
 			return null;
 		}
 		return new SavedData(PlayerPrefs.GetString(key));
+	}
+
+	// The JSON saved under the key read back, or null when there is none or it does not read.
+	public static T Load<T>(string key) where T : class
+	{
+		SavedData savedData = Load(key);
+		if (savedData == null)
+		{
+			return null;
+		}
+		JsonReaderSettings readerSettings = new JsonReaderSettings();
+		readerSettings.AddTypeConverter(new DateTimeConverter());
+		try
+		{
+			return new JsonReader(savedData.decryptedData, readerSettings).Deserialize<T>();
+		}
+		catch (Exception e)
+		{
+			Debug.Log("" + e);
+			return null;
+		}
 	}
 
 	public static void Save(object data, string key)

@@ -1,7 +1,3 @@
-using System;
-using JsonFx.Json;
-using UnityEngine;
-
 public class Settings
 {
 	private const string _key = "Settings";
@@ -42,41 +38,13 @@ public class Settings
 		randomizeBall = false;
 	}
 
-	private static Settings Load()
-	{
-		SavedData savedData = SavedData.Load(_key);
-		Settings settings = null;
-
-		if (savedData != null)
-		{
-			try
-			{
-				settings = JsonReader.Deserialize<Settings>(savedData.decryptedData);
-			}
-			catch (Exception e)
-			{
-				Debug.Log("" + e);
-			}
-		}
-
-		if (settings == null)
-		{
-			settings = new Settings();
-		}
-		if (settings.language == null)
-		{
-			settings.language = string.Empty;
-		}
-		return settings;
-	}
-
 	public static Settings instance
 	{
 		get
 		{
 			if (_instance == null)
 			{
-				_instance = Load();
+				_instance = SavedData.Load<Settings>(_key) ?? new Settings();
 			}
 			return _instance;
 		}

@@ -1,6 +1,4 @@
 using System;
-using JsonFx.Json;
-using UnityEngine;
 
 public class Stats
 {
@@ -57,34 +55,8 @@ public class Stats
 
 	public void Load()
 	{
-		SavedData savedData = SavedData.Load(_key);
-		Stats stats = null;
-
-		if (savedData != null)
-		{
-			JsonReaderSettings readerSettings = new JsonReaderSettings();
-			readerSettings.AddTypeConverter(new DateTimeConverter());
-
-			try
-			{
-				JsonReader reader = new JsonReader(savedData.decryptedData, readerSettings);
-				stats = reader.Deserialize<Stats>();
-			}
-			catch (Exception e)
-			{
-				Debug.Log("" + e);
-			}
-		}
-
-		if (stats == null)
-		{
-			stats = new Stats();
-		}
-		stats.medalsCollected = Resize(stats.medalsCollected, Ranks.NrOfRanks, 0);
-		stats.recentScores = Resize(stats.recentScores, _nrOfRecentScores, -1);
-		stats.recentScoreIdx = Math.Max(0, Math.Min(stats.recentScoreIdx, _nrOfRecentScores));
+		Stats stats = SavedData.Load<Stats>(_key) ?? new Stats();
 		stats.CheckDailyRecordDate();
-
 		_instance = stats;
 	}
 
@@ -111,7 +83,7 @@ public class Stats
 	public void UpdateAverage()
 	{
 		scoreTotal += scoreLast;
-		scoreAverage = gamesPlayed > 0 ? (float)scoreTotal / gamesPlayed : 0f;
+		scoreAverage = (float)scoreTotal / gamesPlayed;
 
 		if (recentScoreIdx < recentScores.Length)
 		{
@@ -213,7 +185,8 @@ public class Stats
 		scoreSessionRecordPrevious = 0;
 
 		medalsCollected = new int[Ranks.NrOfRanks];
-		recentScores = Resize(null, _nrOfRecentScores, -1);
+		recentScores = new int[_nrOfRecentScores];
+		Array.Fill(recentScores, -1);
 		recentScoreIdx = 0;
 	}
 
@@ -231,16 +204,6 @@ public class Stats
 	private static DateTime Today()
 	{
 		return UnbiasedTime.Instance.Now().Date;
-	}
-
-	private static int[] Resize(int[] values, int length, int fill)
-	{
-		int[] result = new int[length];
-		for (int i = 0; i < length; i++)
-		{
-			result[i] = (values != null && i < values.Length) ? values[i] : fill;
-		}
-		return result;
 	}
 
 	public static Stats instance
