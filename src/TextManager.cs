@@ -21,44 +21,25 @@ public class TextManager
 		return _instance;
 	}
 
-	// A language without a file leaves the loaded texts as they are.
 	public void LoadLanguage(string language)
 	{
-		TextAsset asset = Resources.Load<TextAsset>("Texts/" + language);
-		if (asset == null)
+		_texts.Clear();
+		foreach (string rawLine in Resources.Load<TextAsset>("Texts/" + language).text.Split('\n'))
 		{
-			Debug.Log("No texts for language " + language);
-			return;
-		}
-
-		Dictionary<string, string> texts = new Dictionary<string, string>();
-		foreach (string rawLine in asset.text.Split('\n'))
-		{
-			string line = rawLine.TrimEnd('\r');
-			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+			string line = rawLine.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
 			{
 				continue;
 			}
 			int separator = line.IndexOf('=');
-			if (separator < 0)
-			{
-				continue;
-			}
-			string key = line.Substring(0, separator).Trim();
-			string value = line.Substring(separator + 1).Replace("\\n", "\n");
-			texts[key] = value;
+			_texts[line.Substring(0, separator)] = line.Substring(separator + 1).Replace("\\n", "\n");
 		}
-		_texts = texts;
 	}
 
 	// The key itself when the loaded language has no text for it.
 	public string GetText(string key)
 	{
 		string text;
-		if (key != null && _texts.TryGetValue(key, out text))
-		{
-			return text;
-		}
-		return key;
+		return _texts.TryGetValue(key, out text) ? text : key;
 	}
 }
