@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -13,37 +13,27 @@ public class FSpacer : FContainer
 {
 	protected bool _autoUpdate = true;
 
-	private FSpacerType _type;
+	public FSpacerType type;
+	public float width;
+	public float height;
+	public float marginTop;
+	public float marginBottom;
+	public float marginLeft;
+	public float marginRight;
+	public float spacing;
+
 	private bool _center;
-
-	private float _width;
-	private float _height;
-	private float _marginTop;
-	private float _marginBottom;
-	private float _marginLeft;
-	private float _marginRight;
-	private float _spacing;
-
 	private List<FNode> _staticChildren = new List<FNode>();
 	private List<FNode> _laidOutChildren = new List<FNode>();
-	private Futile _updateSource;
 
-	public FSpacer(FSpacerType type) : this(type, true)
+	public FSpacer(FSpacerType type, bool center = true) : base()
 	{
-	}
-
-	public FSpacer(FSpacerType type, bool center) : base()
-	{
-		_type = type;
+		this.type = type;
 		_center = center;
 	}
 
 	public void AddStaticChild(FNode node)
 	{
-		if (node == null)
-		{
-			return;
-		}
 		ForgetRemovedStaticChildren();
 		if (!_staticChildren.Contains(node))
 		{
@@ -55,37 +45,26 @@ public class FSpacer : FContainer
 	public bool IsStaticChild(FNode node)
 	{
 		ForgetRemovedStaticChildren();
-		return node != null && _staticChildren.Contains(node);
+		return _staticChildren.Contains(node);
 	}
 
 	public void RemoveStaticChild(FNode node)
 	{
-		if (node == null)
-		{
-			return;
-		}
 		_staticChildren.Remove(node);
-		if (node.container == this)
-		{
-			RemoveChild(node);
-		}
+		RemoveChild(node);
 	}
 
 	public void UpdatePositions()
 	{
-		ForgetRemovedStaticChildren();
+		_laidOutChildren = LaidOutChildren();
 
+		bool vertical = type == FSpacerType.Vertical;
 		List<FNode> nodes = new List<FNode>();
 		List<Rect> rects = new List<Rect>();
-		_laidOutChildren.Clear();
-		for (int i = 0; i < GetChildCount(); i++)
+		float length = 0;
+		float across = 0;
+		foreach (FNode node in _laidOutChildren)
 		{
-			FNode node = GetChildAt(i);
-			if (_staticChildren.Contains(node))
-			{
-				continue;
-			}
-			_laidOutChildren.Add(node);
 			Rect rect = Measure(node);
 			// A child with no size (an empty layer, for instance) takes no slot and stays put.
 			if (rect.width == 0 && rect.height == 0)
@@ -94,79 +73,63 @@ public class FSpacer : FContainer
 			}
 			nodes.Add(node);
 			rects.Add(rect);
-		}
-
-		float length = 0;
-		float across = 0;
-		for (int i = 0; i < rects.Count; i++)
-		{
-			if (_type == FSpacerType.Vertical)
-			{
-				length += rects[i].height;
-				across = Mathf.Max(across, rects[i].width);
-			}
-			else
-			{
-				length += rects[i].width;
-				across = Mathf.Max(across, rects[i].height);
-			}
+			length += vertical ? rect.height : rect.width;
+			across = Mathf.Max(across, vertical ? rect.width : rect.height);
 		}
 		if (rects.Count > 1)
 		{
-			length += _spacing * (rects.Count - 1);
+			length += spacing * (rects.Count - 1);
 		}
 
-		if (_type == FSpacerType.Vertical)
+		if (vertical)
 		{
-			_width = across + _marginLeft + _marginRight;
-			_height = length + _marginTop + _marginBottom;
+			width = across + marginLeft + marginRight;
+			height = length + marginTop + marginBottom;
 
-			float top = _height * 0.5f - _marginTop;
-			float centerX = (_marginLeft - _marginRight) * 0.5f;
+			float top = height * 0.5f - marginTop;
+			float centerX = (marginLeft - marginRight) * 0.5f;
 			for (int i = 0; i < nodes.Count; i++)
 			{
 				Rect rect = rects[i];
-				nodes[i].y = top - rect.height * 0.5f - (rect.y + rect.height * 0.5f);
+				nodes[i].y = top - rect.yMax;
 				if (_center)
 				{
 					nodes[i].x = centerX - (rect.x + rect.width * 0.5f);
 				}
-				top -= rect.height + _spacing;
+				top -= rect.height + spacing;
 			}
 		}
 		else
 		{
-			_width = length + _marginLeft + _marginRight;
-			_height = across + _marginTop + _marginBottom;
+			width = length + marginLeft + marginRight;
+			height = across + marginTop + marginBottom;
 
-			float left = -_width * 0.5f + _marginLeft;
-			float centerY = (_marginBottom - _marginTop) * 0.5f;
+			float left = -width * 0.5f + marginLeft;
+			float centerY = (marginBottom - marginTop) * 0.5f;
 			for (int i = 0; i < nodes.Count; i++)
 			{
 				Rect rect = rects[i];
-				nodes[i].x = left + rect.width * 0.5f - (rect.x + rect.width * 0.5f);
+				nodes[i].x = left - rect.xMin;
 				if (_center)
 				{
 					nodes[i].y = centerY - (rect.y + rect.height * 0.5f);
 				}
-				left += rect.width + _spacing;
+				left += rect.width + spacing;
 			}
 		}
 	}
 
 	// The child's extent in this spacer's coordinates, relative to the child's own position: a
 	// sprite by its width and height, a label by its text rect, a spacer by its width and height,
-	// a button by its sprite, anything else by a public float width and height if it has them.
-	// Only sprites are measured with their own scaleY; the rest take their scale (scaleX) both
-	// ways, so a banner squashed flat while closed keeps its slot.
+	// a button by its sprite; anything else (a plain layer) takes no room. Only sprites are
+	// measured with their own scaleY; the rest take their scale (scaleX) both ways, so a banner
+	// squashed flat while closed keeps its slot.
 	private static Rect Measure(FNode node)
 	{
 		if (node is FSprite)
 		{
 			FSprite sprite = (FSprite)node;
-			float spriteWidth = sprite.width;
-			float spriteHeight = sprite.height;
-			return new Rect(-spriteWidth * 0.5f, -sprite.anchorY * spriteHeight, spriteWidth, spriteHeight);
+			return new Rect(-sprite.width * 0.5f, -sprite.anchorY * sprite.height, sprite.width, sprite.height);
 		}
 
 		float scale = node.scale;
@@ -188,7 +151,7 @@ public class FSpacer : FContainer
 			FSprite sprite = ((FButton)node).sprite;
 			return CenteredRect(sprite.width * scale, sprite.height * scale);
 		}
-		return CenteredRect(ReadSize(node, "width") * scale, ReadSize(node, "height") * scale);
+		return new Rect();
 	}
 
 	private static Rect ScaleRect(Rect rect, float scale)
@@ -201,68 +164,36 @@ public class FSpacer : FContainer
 		return new Rect(-width * 0.5f, -height * 0.5f, width, height);
 	}
 
-	private static float ReadSize(FNode node, string name)
-	{
-		PropertyInfo property;
-		try
-		{
-			property = node.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-		}
-		catch (AmbiguousMatchException)
-		{
-			return 0;
-		}
-		if (property != null && property.CanRead && property.GetIndexParameters().Length == 0)
-		{
-			object value = property.GetValue(node, null);
-			if (value is float)
-			{
-				return (float)value;
-			}
-			if (value is int)
-			{
-				return (int)value;
-			}
-			return 0;
-		}
-		FieldInfo field = node.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
-		if (field != null)
-		{
-			object value = field.GetValue(node);
-			if (value is float)
-			{
-				return (float)value;
-			}
-			if (value is int)
-			{
-				return (int)value;
-			}
-		}
-		return 0;
-	}
-
 	private void ForgetRemovedStaticChildren()
 	{
 		_staticChildren.RemoveAll(node => node.container != this);
 	}
 
+	// The children that take part in the layout, in order.
+	private List<FNode> LaidOutChildren()
+	{
+		ForgetRemovedStaticChildren();
+		List<FNode> nodes = new List<FNode>();
+		for (int i = 0; i < GetChildCount(); i++)
+		{
+			FNode node = GetChildAt(i);
+			if (!_staticChildren.Contains(node))
+			{
+				nodes.Add(node);
+			}
+		}
+		return nodes;
+	}
+
 	public override void HandleAddedToStage()
 	{
 		base.HandleAddedToStage();
-		if (_updateSource == null && Futile.instance != null)
-		{
-			_updateSource = Futile.instance;
-			_updateSource.SignalUpdate += HandleAutoUpdate;
-		}
+		Futile.instance.SignalUpdate += HandleAutoUpdate;
 	}
 
 	public override void HandleRemovedFromStage()
 	{
-		if (_updateSource != null)
-		{
-			_updateSource.SignalUpdate -= HandleAutoUpdate;
-			_updateSource = null;
-		}
+		Futile.instance.SignalUpdate -= HandleAutoUpdate;
 		base.HandleRemovedFromStage();
 	}
 
@@ -270,24 +201,7 @@ public class FSpacer : FContainer
 	// positions set by hand after a layout stay until the children change.
 	private void HandleAutoUpdate()
 	{
-		if (!_autoUpdate)
-		{
-			return;
-		}
-		ForgetRemovedStaticChildren();
-		int index = 0;
-		bool changed = false;
-		for (int i = 0; i < GetChildCount() && !changed; i++)
-		{
-			FNode node = GetChildAt(i);
-			if (_staticChildren.Contains(node))
-			{
-				continue;
-			}
-			changed = index >= _laidOutChildren.Count || _laidOutChildren[index] != node;
-			index++;
-		}
-		if (changed || index != _laidOutChildren.Count)
+		if (_autoUpdate && !LaidOutChildren().SequenceEqual(_laidOutChildren))
 		{
 			UpdatePositions();
 		}
@@ -295,62 +209,13 @@ public class FSpacer : FContainer
 
 	public bool autoUpdate
 	{
-		get { return _autoUpdate; }
 		set { _autoUpdate = value; }
-	}
-
-	public FSpacerType type
-	{
-		get { return _type; }
-		set { _type = value; }
-	}
-
-	public float width
-	{
-		get { return _width; }
-		set { _width = value; }
-	}
-
-	public float height
-	{
-		get { return _height; }
-		set { _height = value; }
-	}
-
-	public float marginTop
-	{
-		get { return _marginTop; }
-		set { _marginTop = value; }
-	}
-
-	public float marginBottom
-	{
-		get { return _marginBottom; }
-		set { _marginBottom = value; }
-	}
-
-	public float marginLeft
-	{
-		get { return _marginLeft; }
-		set { _marginLeft = value; }
-	}
-
-	public float marginRight
-	{
-		get { return _marginRight; }
-		set { _marginRight = value; }
-	}
-
-	public float spacing
-	{
-		get { return _spacing; }
-		set { _spacing = value; }
 	}
 
 	// From the spacer's lower left corner, the way ScoresGraph reads it: it moves a touch's
 	// local position by half the width and height and then tests it against these bounds.
 	public Rect bounds
 	{
-		get { return new Rect(0, 0, _width, _height); }
+		get { return new Rect(0, 0, width, height); }
 	}
 }
