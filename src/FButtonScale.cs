@@ -10,8 +10,7 @@ public class FButtonScale : FButton
 
 	private float _expansion;
 	private FSprite _badge;
-	private float _restScale = 1;
-	private bool _isPressed;
+	private float _restScale;
 
 	public FButtonScale(string elementName, float expansion) : base(elementName)
 	{
@@ -24,11 +23,6 @@ public class FButtonScale : FButton
 	public override FLabel AddLabel(string fontName, string text, Color color)
 	{
 		FLabel newLabel = base.AddLabel(fontName, text, color);
-		if (_badge != null)
-		{
-			_badge.RemoveFromContainer();
-			_badge = null;
-		}
 		FitSpriteToContent();
 		return newLabel;
 	}
@@ -52,17 +46,12 @@ public class FButtonScale : FButton
 
 	private float LabelWidth()
 	{
-		return label != null ? label.textRect.width * label.scale : 0;
+		return label.textRect.width * label.scale;
 	}
 
 	private float ContentWidth()
 	{
-		float width = LabelWidth();
-		if (_badge != null)
-		{
-			width += Defines.GUI_SPACING + _badge.width;
-		}
-		return width;
+		return _badge == null ? LabelWidth() : LabelWidth() + Defines.GUI_SPACING + _badge.width;
 	}
 
 	private void FitSpriteToContent()
@@ -73,34 +62,23 @@ public class FButtonScale : FButton
 
 	private void PlaceContent()
 	{
-		float left = -ContentWidth() * 0.5f;
-		if (label != null)
-		{
-			label.x = left + LabelWidth() * 0.5f;
-		}
+		label.x = (LabelWidth() - ContentWidth()) * 0.5f;
 		if (_badge != null)
 		{
-			_badge.x = left + LabelWidth() + Defines.GUI_SPACING + _badge.width * 0.5f;
+			_badge.x = (ContentWidth() - _badge.width) * 0.5f;
 		}
 	}
 
+	// A press always comes before its release.
 	private void HandlePress(FButton button)
 	{
-		if (!_isPressed)
-		{
-			_isPressed = true;
-			_restScale = scale;
-			scale = _restScale * PRESSED_SCALE;
-		}
+		_restScale = scale;
+		scale = _restScale * PRESSED_SCALE;
 	}
 
 	private void HandleRelease(FButton button)
 	{
-		if (_isPressed)
-		{
-			_isPressed = false;
-			scale = _restScale;
-		}
+		scale = _restScale;
 	}
 
 	public FSprite badge

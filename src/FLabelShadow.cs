@@ -8,17 +8,14 @@ public class FLabelShadow : FContainer
 {
 	private FLabel _shadow;
 	private FLabel _label;
-	private float _shadowAlpha = Defines.SHADOW_ALPHA;
-	private float _shadowOffsetX = 2;
-	private float _shadowOffsetY = -2;
 
 	public FLabelShadow(string fontName, string text) : base()
 	{
 		_shadow = new FLabel(fontName, text);
 		_shadow.color = Color.black;
-		_shadow.alpha = _shadowAlpha;
-		_shadow.x = _shadowOffsetX;
-		_shadow.y = _shadowOffsetY;
+		_shadow.alpha = Defines.SHADOW_ALPHA;
+		_shadow.x = 2;
+		_shadow.y = -2;
 		AddChild(_shadow);
 
 		_label = new FLabel(fontName, text);
@@ -27,7 +24,6 @@ public class FLabelShadow : FContainer
 
 	public string text
 	{
-		get { return _label.text; }
 		set
 		{
 			_label.text = value;
@@ -37,7 +33,6 @@ public class FLabelShadow : FContainer
 
 	public float anchorX
 	{
-		get { return _label.anchorX; }
 		set
 		{
 			_label.anchorX = value;
@@ -47,7 +42,6 @@ public class FLabelShadow : FContainer
 
 	public float anchorY
 	{
-		get { return _label.anchorY; }
 		set
 		{
 			_label.anchorY = value;
@@ -57,44 +51,27 @@ public class FLabelShadow : FContainer
 
 	public Color color
 	{
-		get { return _label.color; }
 		set { _label.color = value; }
 	}
 
 	public Color textColor
 	{
-		get { return _label.color; }
 		set { _label.color = value; }
 	}
 
 	public float shadowAlpha
 	{
-		get { return _shadowAlpha; }
-		set
-		{
-			_shadowAlpha = value;
-			_shadow.alpha = value;
-		}
+		set { _shadow.alpha = value; }
 	}
 
 	public float shadowOffsetX
 	{
-		get { return _shadowOffsetX; }
-		set
-		{
-			_shadowOffsetX = value;
-			_shadow.x = value;
-		}
+		set { _shadow.x = value; }
 	}
 
 	public float shadowOffsetY
 	{
-		get { return _shadowOffsetY; }
-		set
-		{
-			_shadowOffsetY = value;
-			_shadow.y = value;
-		}
+		set { _shadow.y = value; }
 	}
 
 	// The label's text rect, unscaled and without the shadow, as FLabel.textRect is.

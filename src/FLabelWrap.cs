@@ -24,14 +24,13 @@ public class FLabelWrap : FLabel
 	{
 		set
 		{
-			_unwrappedText = value ?? "";
+			_unwrappedText = value;
 			Wrap();
 		}
 	}
 
 	public float maxLineWidth
 	{
-		get { return _maxLineWidth; }
 		set
 		{
 			_maxLineWidth = value;
@@ -42,7 +41,7 @@ public class FLabelWrap : FLabel
 	private void Wrap()
 	{
 		List<string> lines = new List<string>();
-		foreach (string paragraph in _unwrappedText.Replace("\r", "").Split('\n'))
+		foreach (string paragraph in _unwrappedText.Split('\n'))
 		{
 			string line = "";
 			foreach (string word in paragraph.Split(' '))
