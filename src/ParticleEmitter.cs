@@ -95,7 +95,6 @@ public class ParticleEmitter
 	private string _elementName;
 	private FContainer _layer;
 	private List<Particle> _particles = new List<Particle>();
-	private Stack<FSprite> _freeSprites = new Stack<FSprite>();
 
 	internal ParticleEmitter(ParticleSystems system, string elementName, FContainer layer)
 	{
@@ -120,21 +119,18 @@ public class ParticleEmitter
 
 		if (duration < 0 || elapsedTime < duration)
 		{
-			if (emissionRate > 0)
+			float rate = 1f / emissionRate;
+			emitCounter += time;
+			while (particleCount < maxParticles && emitCounter > rate && _system.HasRoomForParticle())
 			{
-				float rate = 1f / emissionRate;
-				emitCounter += time;
-				while (particleCount < maxParticles && emitCounter > rate && _system.HasRoomForParticle())
-				{
-					Emit(offsetX, offsetY);
-					particleCount++;
-					emitCounter -= rate;
-				}
-				// While full, at most one particle is owed, so no burst follows a death.
-				if (emitCounter > rate)
-				{
-					emitCounter = rate;
-				}
+				Emit(offsetX, offsetY);
+				particleCount++;
+				emitCounter -= rate;
+			}
+			// While full, at most one particle is owed, so no burst follows a death.
+			if (emitCounter > rate)
+			{
+				emitCounter = rate;
 			}
 		}
 		elapsedTime += time;
@@ -146,7 +142,6 @@ public class ParticleEmitter
 			if (particle.age >= particle.lifespan)
 			{
 				particle.sprite.RemoveFromContainer();
-				_freeSprites.Push(particle.sprite);
 				_particles.RemoveAt(i);
 				continue;
 			}
@@ -197,7 +192,7 @@ public class ParticleEmitter
 		particle.rotationEnd = Vary(rotationEnd, rotationEndVariance);
 		particle.rotatePerSecond = Vary(rotatePerSecond, rotatePerSecondVariance);
 
-		particle.sprite = _freeSprites.Count > 0 ? _freeSprites.Pop() : new FSprite(_elementName);
+		particle.sprite = new FSprite(_elementName);
 		if (shader != null)
 		{
 			particle.sprite.shader = shader;
