@@ -31,14 +31,11 @@ public class ParticleSystems
 	// offsetX and offsetY move the point where new particles spawn.
 	public void Update(float time, float offsetX, float offsetY)
 	{
-		foreach (ParticleEmitter emitter in _emitters.ToArray())
+		foreach (ParticleEmitter emitter in _emitters)
 		{
 			emitter.Update(time, offsetX, offsetY);
-			if (emitter.isFinished)
-			{
-				_emitters.Remove(emitter);
-			}
 		}
+		_emitters.RemoveAll(emitter => emitter.isFinished);
 	}
 
 	internal bool HasRoomForParticle()
