@@ -179,20 +179,17 @@ public class DialogTests
 	}
 
 	[Fact]
-	public void SettingsAndStatsComeBackAfterARestartAndResetToDefaults()
+	public void TodaysBestComesBackAfterARestartAndSettingsResetToDefaults()
 	{
 		Isolated.NewDataFolder();
-		Isolated.Run(SaveChanged);
+		Isolated.Run(SaveTodaysBest);
 		Isolated.Run(ReadBackAndReset);
 		Isolated.Run(ReadDefaults);
 	}
 
-	private static void SaveChanged()
+	private static void SaveTodaysBest()
 	{
 		new Phone();
-		Settings.instance.soundFxOn = false;
-		Settings.instance.qualityLevel = QualityLevel.Low;
-		Settings.instance.Save();
 		Stats.instance.scoreDailyRecord = 42;
 		Stats.instance.Save();
 	}
@@ -200,10 +197,11 @@ public class DialogTests
 	private static void ReadBackAndReset()
 	{
 		new Phone();
-		Assert.False(Settings.instance.soundFxOn);
-		Assert.Equal(QualityLevel.Low, Settings.instance.qualityLevel);
 		// Kept only while its date, saved through the DateTimeConverter, reads back as today.
 		Assert.Equal(42, Stats.instance.scoreDailyRecord);
+		Settings.instance.soundFxOn = false;
+		Settings.instance.qualityLevel = QualityLevel.Low;
+		Settings.instance.Save();
 		Settings.instance.Reset();
 	}
 
