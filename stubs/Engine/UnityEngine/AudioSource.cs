@@ -11,19 +11,10 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 
-		private bool _played;
-		private bool _paused;
 		private float _startTime;
-
-		public void Play()
-		{
-			PlayDelayed(0f);
-		}
 
 		public void PlayDelayed(float delay)
 		{
-			_played = true;
-			_paused = false;
 			_startTime = Time.time + delay;
 			if (!_started.Contains(this))
 			{
@@ -31,23 +22,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause()
+		private bool isPlaying
 		{
-			_paused = true;
+			get { return Time.time >= _startTime && Time.time < _startTime + clip.length / pitch; }
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				if (!_played || _paused || Time.time < _startTime)
-				{
-					return false;
-				}
-				return Time.time < _startTime + clip.length / System.Math.Abs(pitch);
-			}
-		}
-
+		// The sources that sound now: playing, at a volume above 0.
 		public static List<AudioSource> audible
 		{
 			get { return _started.FindAll(source => source.isPlaying && source.volume > 0f); }
