@@ -225,9 +225,8 @@ public class AdsManager {
 
 	public void OnEnable() 
 	{
-		// Init runs only if no instance has been created yet.
-		// The enabled object becomes the instance, so the handler below reads the flag that the
-		// game sets through instance.
+		// Init runs only if no instance has been created yet; the enabled object becomes the
+		// instance, so the handler below reads the flag that the game sets through instance.
 		if(_instance == null) {
 			_instance = this;
 			Init();
