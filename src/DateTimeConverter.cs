@@ -2,7 +2,9 @@ using System;
 using System.Globalization;
 using Newtonsoft.Json;
 
-// DateTime values go out as round-trip ("o") strings and come back with their kind.
+/// <summary>
+/// DateTime values go out as round-trip ("o") strings and come back with their kind.
+/// </summary>
 public class DateTimeConverter : JsonFx.Json.JsonConverter
 {
 	public override bool CanConvert(Type objectType)
@@ -15,7 +17,9 @@ public class DateTimeConverter : JsonFx.Json.JsonConverter
 		writer.WriteValue(((DateTime)value).ToString("o", CultureInfo.InvariantCulture));
 	}
 
-	// The JSON readers leave dates as strings.
+	/// <summary>
+	/// The JSON readers leave dates as strings.
+	/// </summary>
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 	{
 		return DateTime.Parse((string)reader.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);

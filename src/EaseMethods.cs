@@ -1,7 +1,13 @@
+/// <summary>
+/// The ease methods, as the int constants that NMMath.Lerp_ease and Lerp_clamp_ease and the
+/// particle emitters take.
+/// </summary>
 public static class EaseMethods
 {
 	public const int easeMethodLinear = 0;
-	// Stays at the start value for the whole run.
+	/// <summary>
+	/// Stays at the start value for the whole run.
+	/// </summary>
 	public const int easeMethodFixed = 1;
 	public const int easeMethodInBack = 2;
 	public const int easeMethodInCirc = 3;

@@ -27,7 +27,9 @@ public class FButtonScale : FButton
 		return newLabel;
 	}
 
-	// The badge sits right of the label, one spacing away; the two are centred together.
+	/// <summary>
+	/// The badge sits right of the label, one spacing away; the two are centred together.
+	/// </summary>
 	public FLabel AddLabelAndBadge(string fontName, string text, string badgeElementName, Color color)
 	{
 		FLabel newLabel = AddLabel(fontName, text, color);
@@ -37,7 +39,9 @@ public class FButtonScale : FButton
 		return newLabel;
 	}
 
-	// The label and badge stay centred on the new width.
+	/// <summary>
+	/// The label and badge stay centred on the new width.
+	/// </summary>
 	public void ResizeWidth(float width)
 	{
 		sprite.width = width;
@@ -69,7 +73,9 @@ public class FButtonScale : FButton
 		}
 	}
 
-	// A press always comes before its release.
+	/// <summary>
+	/// A press always comes before its release.
+	/// </summary>
 	private void HandlePress(FButton button)
 	{
 		_restScale = scale;

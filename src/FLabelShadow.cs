@@ -74,7 +74,9 @@ public class FLabelShadow : FContainer
 		set { _shadow.y = value; }
 	}
 
-	// The label's text rect, unscaled and without the shadow, as FLabel.textRect is.
+	/// <summary>
+	/// The label's text rect, unscaled and without the shadow, as FLabel.textRect is.
+	/// </summary>
 	public Rect textRect
 	{
 		get { return _label.textRect; }

@@ -19,7 +19,9 @@ public class FLabelWrap : FLabel
 		this.text = text;
 	}
 
-	// Reads back the text as shown, with the line breaks.
+	/// <summary>
+	/// Reads back the text as shown, with the line breaks.
+	/// </summary>
 	public override string text
 	{
 		set

@@ -119,11 +119,13 @@ public class FSpacer : FContainer
 		}
 	}
 
-	// The child's extent in this spacer's coordinates, relative to the child's own position: a
-	// sprite by its width and height, a label by its text rect, a spacer by its width and height,
-	// a button by its sprite; anything else (a plain layer) takes no room. Only sprites are
-	// measured with their own scaleY; the rest take their scale (scaleX) both ways, so a banner
-	// squashed flat while closed keeps its slot.
+	/// <summary>
+	/// The child's extent in this spacer's coordinates, relative to the child's own position: a
+	/// sprite by its width and height, a label by its text rect, a spacer by its width and height,
+	/// a button by its sprite; anything else (a plain layer) takes no room. Only sprites are
+	/// measured with their own scaleY; the rest take their scale (scaleX) both ways, so a banner
+	/// squashed flat while closed keeps its slot.
+	/// </summary>
 	private static Rect Measure(FNode node)
 	{
 		if (node is FSprite)
@@ -169,7 +171,9 @@ public class FSpacer : FContainer
 		_staticChildren.RemoveAll(node => node.container != this);
 	}
 
-	// The children that take part in the layout, in order.
+	/// <summary>
+	/// The children that take part in the layout, in order.
+	/// </summary>
 	private List<FNode> LaidOutChildren()
 	{
 		ForgetRemovedStaticChildren();
@@ -197,8 +201,10 @@ public class FSpacer : FContainer
 		base.HandleRemovedFromStage();
 	}
 
-	// Lays out again only when the children to lay out are not those of the last layout, so
-	// positions set by hand after a layout stay until the children change.
+	/// <summary>
+	/// Lays out again only when the children to lay out are not those of the last layout, so
+	/// positions set by hand after a layout stay until the children change.
+	/// </summary>
 	private void HandleAutoUpdate()
 	{
 		if (_autoUpdate && !LaidOutChildren().SequenceEqual(_laidOutChildren))
@@ -212,8 +218,10 @@ public class FSpacer : FContainer
 		set { _autoUpdate = value; }
 	}
 
-	// From the spacer's lower left corner, the way ScoresGraph reads it: it moves a touch's
-	// local position by half the width and height and then tests it against these bounds.
+	/// <summary>
+	/// From the spacer's lower left corner, the way ScoresGraph reads it: it moves a touch's
+	/// local position by half the width and height and then tests it against these bounds.
+	/// </summary>
 	public Rect bounds
 	{
 		get { return new Rect(0, 0, width, height); }

@@ -2,13 +2,19 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The game's own record of the achievements, measured from Stats and BallData when checked, as a
+/// lazily created singleton persisted as JSON under the "Achievements" key.
+/// </summary>
 public class LocalAchievements
 {
 	private const string _keyAchievements = "Achievements";
 
 	private static LocalAchievements _instance;
 
-	// The thresholds. Baller is absent: it needs every ball, counted from BallData when checked.
+	/// <summary>
+	/// The thresholds. Baller is absent: it needs every ball, counted from BallData when checked.
+	/// </summary>
 	private static readonly Dictionary<Achievements, int> _valuesNeeded = new Dictionary<Achievements, int>()
 	{
 		{ Achievements.Good_Start, 50 },
@@ -33,7 +39,9 @@ public class LocalAchievements
 		{ Achievements.Million, 1000000 }
 	};
 
-	// One per achievement, in the order of the enum, so an achievement's value is its index.
+	/// <summary>
+	/// One per achievement, in the order of the enum, so an achievement's value is its index.
+	/// </summary>
 	private List<LocalAchievement> _achievements = new List<LocalAchievement>();
 
 	public LocalAchievements()
@@ -51,7 +59,9 @@ public class LocalAchievements
 		SavedData.Save(_achievements, _keyAchievements);
 	}
 
-	// silent: measure and save without putting the newly completed ones on the message bar.
+	/// <summary>
+	/// silent: measure and save without putting the newly completed ones on the message bar.
+	/// </summary>
 	public void Check(bool silent)
 	{
 		foreach (LocalAchievement achievement in _achievements)
@@ -73,7 +83,9 @@ public class LocalAchievements
 		Save();
 	}
 
-	// The mean of the reported percentages, 0 to 100.
+	/// <summary>
+	/// The mean of the reported percentages, 0 to 100.
+	/// </summary>
 	public float CalcCompletion()
 	{
 		float total = 0;
@@ -95,7 +107,9 @@ public class LocalAchievements
 		return string.Format(text, ValueNeeded(achievementId).ToString("#,##0"));
 	}
 
-	// The saved entries where there are any, with today's thresholds.
+	/// <summary>
+	/// The saved entries where there are any, with today's thresholds.
+	/// </summary>
 	private void Init(LocalAchievement[] saved)
 	{
 		_achievements.Clear();

@@ -1,30 +1,37 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// Maths helpers: curves and eases over 0 to 1, lerps with an ease method, colours from hex values
+/// and distances.
+/// </summary>
 public static class NMMath
 {
 	private const float _backOvershoot = 1.70158f;
 
-	// 0 at 0, up to 1 at 0.5, back to 0 at 1.
+	/// <summary>
+	/// 0 at 0, up to 1 at 0.5, back to 0 at 1.
+	/// </summary>
 	public static float C_curve(this float value)
 	{
 		if (value <= 0f || value >= 1f)
 		{
 			return 0f;
 		}
-		return MathF.Sin(value * MathF.PI);
+		return Mathf.Sin(value * Mathf.PI);
 	}
 
 	public static float Merge(this float current, float target, float speed)
 	{
 		if (current < target)
 		{
-			return MathF.Min(current + speed, target);
+			return Mathf.Min(current + speed, target);
 		}
-		return MathF.Max(current - speed, target);
+		return Mathf.Max(current - speed, target);
 	}
 
-	// An S from 0 at 0 to 1 at 1.
+	/// <summary>
+	/// An S from 0 at 0 to 1 at 1.
+	/// </summary>
 	public static float Sig_curve(float value)
 	{
 		float t = Mathf.Clamp01(value);
@@ -51,12 +58,12 @@ public static class NMMath
 
 	public static float EaseOutSine(float t)
 	{
-		return MathF.Sin(t * MathF.PI * 0.5f);
+		return Mathf.Sin(t * Mathf.PI * 0.5f);
 	}
 
 	public static float EaseInSine(float t)
 	{
-		return 1f - MathF.Cos(t * MathF.PI * 0.5f);
+		return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
 	}
 
 	public static float EaseOutElastic(float t)
@@ -69,7 +76,7 @@ public static class NMMath
 		{
 			return 1f;
 		}
-		return MathF.Pow(2f, -10f * t) * MathF.Sin((10f * t - 0.75f) * (2f * MathF.PI / 3f)) + 1f;
+		return Mathf.Pow(2f, -10f * t) * Mathf.Sin((10f * t - 0.75f) * (2f * Mathf.PI / 3f)) + 1f;
 	}
 
 	public static Color GetColorFromHex(uint hex)
@@ -99,7 +106,7 @@ public static class NMMath
 	{
 		float dx = x2 - x1;
 		float dy = y2 - y1;
-		return MathF.Sqrt(dx * dx + dy * dy);
+		return Mathf.Sqrt(dx * dx + dy * dy);
 	}
 
 	private static float Ease(float t, int easeMethod)
@@ -111,11 +118,11 @@ public static class NMMath
 			case EaseMethods.easeMethodInBack:
 				return t * t * ((_backOvershoot + 1f) * t - _backOvershoot);
 			case EaseMethods.easeMethodInCirc:
-				return 1f - MathF.Sqrt(MathF.Max(0f, 1f - t * t));
+				return 1f - Mathf.Sqrt(Mathf.Max(0f, 1f - t * t));
 			case EaseMethods.easeMethodInCubic:
 				return t * t * t;
 			case EaseMethods.easeMethodInOutSine:
-				return (1f - MathF.Cos(t * MathF.PI)) * 0.5f;
+				return (1f - Mathf.Cos(t * Mathf.PI)) * 0.5f;
 			case EaseMethods.easeMethodOutBack:
 				return EaseOutBack(t);
 			case EaseMethods.easeMethodOutCubic:

@@ -1,16 +1,23 @@
 using System;
 
+/// <summary>
+/// Random numbers from one shared generator.
+/// </summary>
 public static class NMRandom
 {
 	private static Random _random = new Random();
 
-	// In [0, max).
+	/// <summary>
+	/// In [0, max).
+	/// </summary>
 	public static int Int(int max)
 	{
 		return _random.Next(max);
 	}
 
-	// In [0, max).
+	/// <summary>
+	/// In [0, max).
+	/// </summary>
 	public static float Float(float max)
 	{
 		return (float)(_random.NextDouble() * max);
@@ -21,7 +28,9 @@ public static class NMRandom
 		return min + (float)(_random.NextDouble() * (max - min));
 	}
 
-	// In [min, max), like Unity's Random.Range for ints.
+	/// <summary>
+	/// In [min, max), like Unity's Random.Range for ints.
+	/// </summary>
 	public static int Range(int min, int max)
 	{
 		return _random.Next(min, max);

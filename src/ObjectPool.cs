@@ -1,12 +1,18 @@
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// Hands out objects made by a factory and takes them back, so a put back object is handed out
+/// again before a new one is made.
+/// </summary>
 public class ObjectPool<T>
 {
 	private Func<T> _factory;
 	private List<T> _free = new List<T>();
 
-	// The items handed out and not yet put back, in the order they were handed out.
+	/// <summary>
+	/// The items handed out and not yet put back, in the order they were handed out.
+	/// </summary>
 	public readonly List<T> objects = new List<T>();
 
 	public ObjectPool(Func<T> factory, int initialCount = 0)

@@ -30,22 +30,28 @@ public class ParticleEmitter
 	public Vector2 sourcePosition;
 	public Vector2 sourcePositionVariance;
 
-	// Linear particles cover speed * lifespan along their angle, eased by moveEaseMethod; Gravity
-	// particles start at speed along their angle and then accelerate.
+	/// <summary>
+	/// Linear particles cover speed * lifespan along their angle, eased by moveEaseMethod; Gravity
+	/// particles start at speed along their angle and then accelerate.
+	/// </summary>
 	public float angle;
 	public float angleVariance;
 	public float speed;
 	public float speedVariance;
 	public int moveEaseMethod;
 
-	// A particle starts this far from its spawn point, along its angle: between minRadius and
-	// maxRadius (+- maxRadiusVariance).
+	/// <summary>
+	/// A particle starts this far from its spawn point, along its angle: between minRadius and
+	/// maxRadius (+- maxRadiusVariance).
+	/// </summary>
 	public float maxRadius;
 	public float maxRadiusVariance;
 	public float minRadius;
 
-	// Gravity particles: radial acceleration is away from the spawn point (negative pulls back),
-	// tangential acceleration is at right angles to it.
+	/// <summary>
+	/// Gravity particles: radial acceleration is away from the spawn point (negative pulls back),
+	/// tangential acceleration is at right angles to it.
+	/// </summary>
 	public Vector2 gravity;
 	public float radialAcceleration;
 	public float radialAccelVariance;
@@ -58,8 +64,10 @@ public class ParticleEmitter
 	public float finishParticleSizeVariance;
 	public int particleSizeEaseMethod;
 
-	// Null for RGBA colours from startColor to finishColor; HSL takes the hue, saturation and
-	// lightness below, and only the alpha from startColor and finishColor.
+	/// <summary>
+	/// Null for RGBA colours from startColor to finishColor; HSL takes the hue, saturation and
+	/// lightness below, and only the alpha from startColor and finishColor.
+	/// </summary>
 	public ColorTypes? colorTypes;
 	public Color startColor = Color.white;
 	public Color startColorVariance = new Color(0, 0, 0, 0);
@@ -68,7 +76,9 @@ public class ParticleEmitter
 	public int colorEaseMethod;
 	public bool fadeParticlesIn;
 
-	// Hue in turns at the start, and turns per second after.
+	/// <summary>
+	/// Hue in turns at the start, and turns per second after.
+	/// </summary>
 	public float hslProgress;
 	public float hslProgressVariance;
 	public float hslSpeed;
@@ -78,8 +88,10 @@ public class ParticleEmitter
 	public float lumination;
 	public float luminationVariance;
 
-	// Null: the rotation goes from rotationStart to rotationEnd. PerSecond adds a spin of
-	// rotatePerSecond degrees per second on top of that.
+	/// <summary>
+	/// Null: the rotation goes from rotationStart to rotationEnd. PerSecond adds a spin of
+	/// rotatePerSecond degrees per second on top of that.
+	/// </summary>
 	public RotationTypes? rotationType;
 	public float rotationStart;
 	public float rotationStartVariance;
@@ -224,7 +236,7 @@ public class ParticleEmitter
 
 		float radialX = particle.x - particle.originX;
 		float radialY = particle.y - particle.originY;
-		float length = System.MathF.Sqrt(radialX * radialX + radialY * radialY);
+		float length = Mathf.Sqrt(radialX * radialX + radialY * radialY);
 		if (length > 0)
 		{
 			radialX /= length;

@@ -16,7 +16,9 @@ public class ParticleSystems
 		_maxEmitters = maxEmitters;
 	}
 
-	// Null when maxEmitters are running already; the Effects.InitEmitter_* methods take a null.
+	/// <summary>
+	/// Null when maxEmitters are running already; the Effects.InitEmitter_* methods take a null.
+	/// </summary>
 	public ParticleEmitter AddParticleEmitter(string elementName, FContainer layer)
 	{
 		if (_emitters.Count >= _maxEmitters)
@@ -28,7 +30,9 @@ public class ParticleSystems
 		return emitter;
 	}
 
-	// offsetX and offsetY move the point where new particles spawn.
+	/// <summary>
+	/// offsetX and offsetY move the point where new particles spawn.
+	/// </summary>
 	public void Update(float time, float offsetX, float offsetY)
 	{
 		foreach (ParticleEmitter emitter in _emitters)

@@ -3,7 +3,9 @@ using System.Text;
 using JsonFx.Json;
 using UnityEngine;
 
-// A value kept in PlayerPrefs under a key: a string as it is, anything else as JSON.
+/// <summary>
+/// A value kept in PlayerPrefs under a key: a string as it is, anything else as JSON.
+/// </summary>
 public class SavedData
 {
 	public readonly string decryptedData;
@@ -13,7 +15,9 @@ public class SavedData
 		decryptedData = data;
 	}
 
-	// Null when nothing is saved under the key.
+	/// <summary>
+	/// Null when nothing is saved under the key.
+	/// </summary>
 	public static SavedData Load(string key)
 	{
 		if (!PlayerPrefs.HasKey(key))
@@ -23,7 +27,9 @@ public class SavedData
 		return new SavedData(PlayerPrefs.GetString(key));
 	}
 
-	// The JSON saved under the key read back, or null when there is none or it does not read.
+	/// <summary>
+	/// The JSON saved under the key read back, or null when there is none or it does not read.
+	/// </summary>
 	public static T Load<T>(string key) where T : class
 	{
 		SavedData savedData = Load(key);

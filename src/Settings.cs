@@ -1,3 +1,7 @@
+/// <summary>
+/// The player's settings (language, active ball, quality, sound, reminders, random ball) as a
+/// lazily created singleton persisted as JSON under the "Settings" key.
+/// </summary>
 public class Settings
 {
 	private const string _key = "Settings";

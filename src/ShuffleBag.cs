@@ -1,8 +1,14 @@
 using System.Collections.Generic;
 
+/// <summary>
+/// Draws its items in a random order, each as many times as it was added, before the bag fills
+/// again.
+/// </summary>
 public class ShuffleBag<T>
 {
-	// Items at 0.._remaining-1 are still in the bag; the ones after them were drawn this round.
+	/// <summary>
+	/// Items at 0.._remaining-1 are still in the bag; the ones after them were drawn this round.
+	/// </summary>
 	private List<T> _items = new List<T>();
 	private int _remaining;
 

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Plays the clips Resources/Sounds/<name>.wav. Every sound the game plays is an effect, in the
-// group "Sound FXs"; a source's volume is the group's volume times the volume it was played at.
+/// <summary>
+/// Plays the clips Resources/Sounds/&lt;name&gt;.wav. Every sound the game plays is an effect, in
+/// the group "Sound FXs"; a source's volume is the group's volume times the volume it was played
+/// at.
+/// </summary>
 public class SoundPlayer
 {
 	private static SoundPlayer _instance;
@@ -34,7 +37,9 @@ public class SoundPlayer
 		Play(name, 1f, 1f, delay);
 	}
 
-	// The game sets only the effects' group.
+	/// <summary>
+	/// The game sets only the effects' group.
+	/// </summary>
 	public void SetVolume(string group, float volume)
 	{
 		_effectsVolume = volume;
@@ -44,7 +49,9 @@ public class SoundPlayer
 		}
 	}
 
-	// No music plays, so there is none to pause.
+	/// <summary>
+	/// No music plays, so there is none to pause.
+	/// </summary>
 	public void PauseMusic()
 	{
 	}

@@ -1,5 +1,9 @@
 using System;
 
+/// <summary>
+/// Runs the action that the current state has for an event, from a table of handlers by state and
+/// event.
+/// </summary>
 public class StateMachine
 {
 	private Action[,] _handlers;
@@ -16,7 +20,9 @@ public class StateMachine
 		_handlers[state, eventId] = action;
 	}
 
-	// Runs the handler of the current state for this event; nothing when it has none.
+	/// <summary>
+	/// Runs the handler of the current state for this event; nothing when it has none.
+	/// </summary>
 	public void HandleEvent(int eventId)
 	{
 		Action action = _handlers[state, eventId];

@@ -1,5 +1,9 @@
 using System;
 
+/// <summary>
+/// The player's statistics (coins, rounds, scores, records and medals) as a lazily created
+/// singleton persisted as JSON under the "Stats" key.
+/// </summary>
 public class Stats
 {
 	private const string _key = "Stats";
@@ -31,10 +35,14 @@ public class Stats
 	public int scoreRecord;
 	public int scoreDailyRecord;
 	public int scoreDailyRecordPrevious;
-	// The day that scoreDailyRecord belongs to.
+	/// <summary>
+	/// The day that scoreDailyRecord belongs to.
+	/// </summary>
 	public DateTime scoreDailyRecordDate;
 
-	// A session lasts while the program runs, so its figures are not saved.
+	/// <summary>
+	/// A session lasts while the program runs, so its figures are not saved.
+	/// </summary>
 	[NonSerialized]
 	public int scoreSessionRecord;
 	[NonSerialized]
@@ -42,9 +50,13 @@ public class Stats
 	[NonSerialized]
 	public bool skipNextSessionReset;
 
-	// Times a score reached each medal rank, indexed by Ranks.
+	/// <summary>
+	/// Times a score reached each medal rank, indexed by Ranks.
+	/// </summary>
 	public int[] medalsCollected;
-	// The last scores, oldest first; recentScoreIdx slots are filled, the others hold -1.
+	/// <summary>
+	/// The last scores, oldest first; recentScoreIdx slots are filled, the others hold -1.
+	/// </summary>
 	public int[] recentScores;
 	public int recentScoreIdx;
 
@@ -125,7 +137,9 @@ public class Stats
 		}
 	}
 
-	// The highest rank whose score the given score reaches, or -1.
+	/// <summary>
+	/// The highest rank whose score the given score reaches, or -1.
+	/// </summary>
 	public int DetermineRankFromScore(int score)
 	{
 		for (int rank = Medal.scoreForRank.Length - 1; rank >= 0; rank--)
@@ -138,7 +152,9 @@ public class Stats
 		return -1;
 	}
 
-	// The highest Rank_States value whose count of medals of this rank has been collected.
+	/// <summary>
+	/// The highest Rank_States value whose count of medals of this rank has been collected.
+	/// </summary>
 	public int DetermineRankState(int rank)
 	{
 		int collected = medalsCollected[rank];
@@ -154,16 +170,13 @@ public class Stats
 
 	private void SetDefaults()
 	{
+		ResetForNewGame();
 		coinsBalance = 0;
-		coinsCollectedGame = 0;
 		coinsCollectedTotal = 0;
 		freeGiftsClaimed = 0;
 		gamesPlayed = 0;
 		incenticizedAdsWatched = 0;
-		pickUpsMissedGame = 0;
-		gapHopsGame = 0;
 		gapHopsTotal = 0;
-		jumpsGame = 0;
 		jumpsTotal = 0;
 		doubleBallUnlockStreak = 0;
 		// Counted down once a round. Interstitials may come from the third round on (AdsManager's
@@ -171,7 +184,6 @@ public class Stats
 		nextIncentivizedAdCount = 5;
 		nextInterstitialAdCount = 3;
 
-		scoreGame = 0;
 		scoreGamePerfectRecord = 0;
 		scoreLast = 0;
 		scorePrevious = 0;
@@ -186,7 +198,10 @@ public class Stats
 
 		medalsCollected = new int[Ranks.NrOfRanks];
 		recentScores = new int[_nrOfRecentScores];
-		Array.Fill(recentScores, -1);
+		for (int i = 0; i < recentScores.Length; i++)
+		{
+			recentScores[i] = -1;
+		}
 		recentScoreIdx = 0;
 	}
 

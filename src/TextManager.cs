@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The texts of one language, from Resources/Texts/<Language>.txt: lines KEY=VALUE, where \n in
-// VALUE is a newline; empty lines and lines starting with # are skipped.
+/// <summary>
+/// The texts of one language, from Resources/Texts/&lt;Language&gt;.txt: lines KEY=VALUE, where \n
+/// in VALUE is a newline; empty lines and lines starting with # are skipped.
+/// </summary>
 public class TextManager
 {
 	private const string _defaultLanguage = "English";
@@ -36,7 +38,9 @@ public class TextManager
 		}
 	}
 
-	// The key itself when the loaded language has no text for it.
+	/// <summary>
+	/// The key itself when the loaded language has no text for it.
+	/// </summary>
 	public string GetText(string key)
 	{
 		string text;
