@@ -22,7 +22,7 @@ public class AchievementView : FSpacer
 
 		this.autoUpdate = false;
 
-		string atlasName = "Achievement";
+		string atlasName = "Achievement_" + achievement.achievementId;
 		// Falls back to a bronze medal sprite when the atlas lacks the element, so a missing image
 		// never stops the row from being built.
 		if (Futile.atlasManager.DoesContainElementWithName(atlasName) == false)

@@ -296,7 +296,7 @@ public class Background : FContainer
 					cloud.x = -Futile.screen.halfWidth - cloud.width * 0.5f;
 				}
 
-				if (cloud.y + cloud.height * 0.5f > Futile.screen.halfHeight)
+				if (cloud.y - cloud.height * 0.5f > Futile.screen.halfHeight)
 				{
 					// Recycle a cloud below the screen once it leaves the top; gameY keeps
 					// decreasing, so the offset still moves it.

@@ -280,7 +280,7 @@ public class Ball : FContainer
 				// The jump-off arc lasts about a sixth of a second, or a third of a second from a
 				// bounce cube.
 				_progress += time * 6f * _speedModifier;
-				if (_progress < 1f)
+				if (_progress - time * 6f * _speedModifier < 1f)
 				{
 					if (_cube != null)
 					{

@@ -142,6 +142,7 @@ public class Cube : FContainer
 		cubeX = -1;
 		cubeY = -1;
 		_offsetY = 0;
+		_bumping = false;
 		path = false;
 		deadend = false;
 		unreachable = false;

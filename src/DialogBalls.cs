@@ -361,11 +361,8 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 
 	public override void HandleAddedToStage()
 	{
-		if (_scroller != null)
-		{
-			this.EnableSingleTouch();
-			this.ListenForUpdate(Update);
-		}
+		this.EnableSingleTouch();
+		this.ListenForUpdate(Update);
 
 		_buttonClose.SignalRelease += HandleButtonRelease;
 		_buttonRandom.SignalRelease += HandleButtonRelease;
@@ -382,9 +379,9 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 			if (_scroller != null)
 			{
 				DialogBalls._lastScrollPosition = _scroller.GetPos();
-				this.DisableSingleTouch();
-				this.RemoveListenForUpdate();
 			}
+			this.DisableSingleTouch();
+			this.RemoveListenForUpdate();
 			_buttonClose.SignalRelease -= HandleButtonRelease;
 			_buttonRandom.SignalRelease -= HandleButtonRelease;
 		}
@@ -429,16 +426,19 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 
 	public void Update()
 	{
-		// Escape behaves as the close button, but this only runs while the scroller exists.
+		// Escape behaves as the close button.
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
 			this.HandleButtonRelease(_buttonClose);
 		}
 
-		_scroller.Update();
+		if (_scroller != null)
+		{
+			_scroller.Update();
 
-		this.x = 0;
-		this.y = -_scroller.GetPos();
+			this.x = 0;
+			this.y = -_scroller.GetPos();
+		}
 
 		_buttonClose.y = -this.y + Futile.screen.halfHeight - _buttonClose.sprite.height * 0.5f - Defines.GUI_SPACING * 4;
 		_buttonClose.y = Mathf.Min(_buttonClose.y, _maxButtonCloseY);
@@ -456,7 +456,10 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 
 	public bool HandleSingleTouchBegan(FTouch touch)
 	{
-		_scroller.BeginDrag(touch.position.y);
+		if (_scroller != null)
+		{
+			_scroller.BeginDrag(touch.position.y);
+		}
 
 		_scrollStartY = touch.position.y;
 
@@ -465,13 +468,19 @@ public class DialogBalls : Dialog, FCapturedTouchableInterface, FSingleTouchable
 
 	public void HandleSingleTouchMoved(FTouch touch)
 	{
-		_scroller.UpdateDrag(touch.position.y);
+		if (_scroller != null)
+		{
+			_scroller.UpdateDrag(touch.position.y);
+		}
 	}
 
 	public void HandleSingleTouchEnded(FTouch touch)
 	{
 		Vector2 pos = touch.position;
-		_scroller.EndDrag(touch.position.y);
+		if (_scroller != null)
+		{
+			_scroller.EndDrag(touch.position.y);
+		}
 
 		// A touch counts as a tap only if it moved under 10 units vertically since it began, so
 		// drags never change the selection.

@@ -72,7 +72,7 @@ public class DialogCredits : Dialog
 		float maxLeftWidth = _dialog.width - _buttonClose.sprite.width * 2 - _buttonClose.sprite.width * 0.75f;
 		if (header.width > maxLeftWidth)
 		{
-			header.scaleX = maxLeftWidth / header.width * 2f;
+			header.scaleX = maxLeftWidth / header.width;
 		}
 
 		// The version label is anchored at the dialog's bottom-right, two spacings in from each

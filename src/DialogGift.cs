@@ -285,7 +285,6 @@ public class DialogGift : Dialog {
             if (Stats.instance.coinsBalance < 0) {
               Stats.instance.coinsBalance = 0;
             }
-            Stats.instance.Save();
 
             // Getting a ball already owned extends the duplicate streak; a new ball resets it to
             // zero.
@@ -294,6 +293,7 @@ public class DialogGift : Dialog {
             } else {
               Stats.instance.doubleBallUnlockStreak = 0;
             }
+            Stats.instance.Save();
 
           } else {
             // Free gift

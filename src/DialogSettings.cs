@@ -175,9 +175,7 @@ public class DialogSettings : Dialog {
 		// trim if necessary
 		float headerWithMax = _dialog.width - _buttonClose.sprite.width * 2.0f - _buttonClose.sprite.width * 0.75f;
 		if (header.width > headerWithMax) {
-			// The factor of 2 assumes the header already has scaleX 0.5; with a header 980 wide
-			// and room for 490, this sets scaleX to 1.0.
-			header.scaleX = (headerWithMax / header.width) * 2.0f;
+			header.scaleX = headerWithMax / header.width;
 		}
 	}
 

@@ -244,8 +244,8 @@ public class DialogStats : Dialog {
 		}
 
 		if (button != null) {
-			// Puts the button just to the right of the label text, using the unscaled text width.
-			button.x = labelLeft.x + labelLeft.textRect.width + button.sprite.width * 0.5f;
+			// Puts the button just to the right of the label text, using the scaled text width.
+			button.x = labelLeft.x + labelLeft.textRect.width * labelLeft.scaleX + button.sprite.width * 0.5f;
 			button.y = labelLeft.y;
 			lineSpacer.AddStaticChild(button);
 		}

@@ -113,7 +113,7 @@ public class FreeGiftManager
 	public string GetTimeUntilNextGift()
 	{
 		double seconds = GetSecondsUntilNextGift();
-		TimeSpan t = TimeSpan.FromSeconds(seconds);
+		TimeSpan t = TimeSpan.FromSeconds(Math.Ceiling(seconds));
 		// Hours exclude whole days; a 25 hour wait would show as 1:00:00.
 		return string.Format("{0:D1}:{1:D2}:{2:D2}",
 						t.Hours,

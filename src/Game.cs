@@ -365,7 +365,7 @@ public class Game : FContainer {
     /// Switch goes right.
     /// </summary>
     public void Switch() {
-        if (_lastJumpDirX == 1) {
+        if (GetLastJumpDirX() == 1) {
             JumpLeft();
         } else {
             JumpRight();
@@ -1022,7 +1022,7 @@ public class Game : FContainer {
                     // Bounce pads are placed only off the path, on cubes that can be reached and
                     // are not dead ends, on even layers, and once the no-bounce countdown has run
                     // out.
-                    if (_noBounceCount <= 0 && !cube.unreachable && !cube.deadend && extraBounceRows < 2 && x != _pathX && _nrOfLayersCreated % 2 == 0 && NMRandom.Int(100) < 25) {
+                    if (_noBounceCount <= 0 && !cube.unreachable && !cube.deadend && extraBounceRows < 2 && x != _pathX && _nrOfLayersCreated % 2 == 0 && NMRandom.Int(100) < _bounceChance) {
                         cube.AddBounce();
                         // A bounce also holds back decorations for the next few layers.
                         _noDecorationCount = 3;

@@ -217,7 +217,7 @@ public class Medal : FSpacer
 			
 			if(_progress >= 1)
 			{
-				_state = MedalStates.Done;
+				_state = MedalStates.Shake;
 				_progress = 0;
 				scale = _scaleDest;
 				alpha = 1;

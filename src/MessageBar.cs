@@ -157,6 +157,7 @@ public class MessageBar : FContainer {
 			AddChild(_spacerMain);
 
 			_badge.SetElementByName(_message.badgeElement);
+			_badge.scale = _message.badgeScale;
 
 			float badgeWidth = _badge.width;
 			// Text width is the screen minus the badge, three spacings and a 5-unit inset, and it

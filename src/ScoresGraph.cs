@@ -79,7 +79,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 		steps			= Mathf.Min(25, steps);
 
 		// Re-adjust maxScore to actual graph
-		maxScore		= 100 * steps;
+		maxScore		= Mathf.Max(maxScore, 100 * steps);
 
 		// Determine height of each step
 		var stepHeight	= height / steps;

@@ -214,8 +214,8 @@ public class Trail : FSprite
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v4], point.bottom, 0);
 				}
 				
-				float uvStart = (float)i / (float)_pointCount;
-				float uvEnd = (float)(i+1) / (float)_pointCount;
+				float uvStart = (float)i / (float)(_pointCount-1);
+				float uvEnd = (float)(i+1) / (float)(_pointCount-1);
 				float uvWidth = _element.uvTopRight.x - _element.uvTopLeft.x;
 				
 				uvs[currentFacetIndex].x = _element.uvTopLeft.x + uvWidth * uvStart;

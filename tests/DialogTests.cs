@@ -67,12 +67,18 @@ public class DialogTests
 		Assert.True(phone.Find("ACHIEVEMENT UNLOCKED!")[1] > 160);
 		Assert.True(phone.WaitFor(() => !phone.Shows("Bronze Start: .*"), 5));
 
+		// A badge at half size takes half the room beside the text.
+		MessageBar.instance.AddMessageToQueue("HALF", "badge", "Achievement", 0.5f);
+		phone.player.Wait(0.5f);
+		Assert.Equal(20, Phone.Nodes<FSprite>(MessageBar.instance).Single(s => s.element.name == "Achievement").width);
+
 		phone.Tap("SCORE 150");
 		phone.TapSprite("Button_Info");
 
 		// Drags up scroll the list down to its end, showing each of the 21 with its progress.
 		HashSet<string> seen = ScrollThrough(phone);
 		Assert.Contains(seen, line => line.StartsWith("label \"30%\""));
+		Assert.Contains(seen, line => line.StartsWith("sprite Achievement_Bronze_Start "));
 		foreach (Achievements id in Enum.GetValues(typeof(Achievements)))
 		{
 			string text = LocalAchievements.instance.GetAchievementText(id);

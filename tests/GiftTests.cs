@@ -59,10 +59,22 @@ public class GiftTests
 
 	private static void ChoicesKept()
 	{
-		new Phone();
+		// On a screen that holds the whole dialog it does not scroll, and still takes taps and the back key.
+		UnityEngine.Screen.height = 2000;
+		Phone phone = new Phone();
 		Assert.True(Settings.instance.randomizeBall);
 		Assert.True(BallData.instance.GetBallInfo("Reggae").unlocked);
 		Assert.True(BallData.instance.GetBallInfo(Settings.instance.activeBall).unlocked);
+
+		phone.PlayRound();
+		phone.Tap("BALLS");
+		phone.TapSprite("Balls/Ball_Rainbow2");
+		Assert.Equal("Rainbow2", Settings.instance.activeBall);
+		phone.TapSprite("Balls/Ball_Reggae");
+		Assert.Equal("Reggae", Settings.instance.activeBall);
+		phone.player.Escape();
+		phone.player.Wait(1);
+		Assert.False(phone.Shows("BALLS UNLOCKED.*"));
 	}
 
 	[Fact]

@@ -20,6 +20,7 @@ public class MedalTests
 		phone.player.Tap(0, 0);
 		Stats.instance.scoreGame = 250;
 		Assert.True(phone.WaitFor(() => phone.Shows("SCORE 250"), 60));
+		Assert.True(phone.WaitFor(() => Phone.Nodes<Medal>(QubesMain.stageGui).Any(m => m.state == MedalStates.Shake), 3), "the medal does not shake");
 
 		Assert.True(phone.WaitFor(() => Count(phone, "Particles/Rays") == 3 && Count(phone, "Particles/Particle") > 10, 3), "no halo and star burst");
 		float[] medal = Sprites(phone, "Medal_Silver").Single();

@@ -24,9 +24,13 @@ public class PlayTests
 
 		phone.player.Tap(0, 0);
 		Assert.True(phone.WaitFor(() => Stats.instance.scoreGame >= 2 && phone.Shows(Stats.instance.scoreGame.ToString()), 3));
+		Assert.True(phone.WaitFor(() => game.ball.state == BallStates.Jumping, 1));
 		int dirX = game.GetLastJumpDirX();
 		phone.player.Tap(0, 0);
 		Assert.Equal(-dirX, game.GetLastJumpDirX());
+		// Switch in the same hop turns it back.
+		game.Switch();
+		Assert.Equal(dirX, game.GetLastJumpDirX());
 
 		Assert.True(phone.WaitFor(() => phone.Shows("MENU"), 30));
 		phone.player.Wait(2);
