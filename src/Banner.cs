@@ -241,7 +241,7 @@ public class Banner : FSpacer
             FSprite watchVideoImage3 = new FSprite("Powerup_Score");
             _content.AddChild(watchVideoImage3);
 
-            FLabel coinsEarnedText = new FLabel("Font", String.Format(TextManager.GetInstance().GetText("COINS_EARNED"), 50));
+            FLabel coinsEarnedText = new FLabel("Font", String.Format(TextManager.GetInstance().GetText("COINS_EARNED"), Defines.COINS_PER_VIDEO));
             _content.AddChild(coinsEarnedText);
             
             _text = coinsEarnedText;
@@ -530,7 +530,7 @@ public class Banner : FSpacer
             if(_text != null) {
                 // Text shows coins still missing to 250, which goes negative if the balance is
                 // above 250.
-                _text.text = String.Format(TextManager.GetInstance().GetText("COINS_TO_GO"), 250 - Stats.instance.coinsBalance);
+                _text.text = String.Format(TextManager.GetInstance().GetText("COINS_TO_GO"), Defines.COINS_PER_BALL - Stats.instance.coinsBalance);
                 _content.UpdatePositions();
             }
             break;

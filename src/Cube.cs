@@ -315,8 +315,8 @@ public class Cube : FContainer
 		// half-and-half mix with the next band's colour. For example, 199 mixes band 1 with band
 		// 2, and 499 mixes band 4 with band 0. A negative layerId can give a negative remainder,
 		// which matches no case and leaves defaultColor unchanged.
-		int color0 = layerId / 100;
-		int color1 = (layerId + 1) / 100;
+		int color0 = layerId / Defines.SECTION_SIZE;
+		int color1 = (layerId + 1) / Defines.SECTION_SIZE;
 
 		switch(color0 % 5)
 		{
@@ -486,7 +486,7 @@ public class Cube : FContainer
 				_bumpProgress += 5 * time;
 
 				// The normal bump takes 0.2 s and dips up to 5 units down over one half sine wave.
-				_offsetY = -Mathf.Sin(_bumpProgress * 3.1415927f ) * 5;
+				_offsetY = -Mathf.Sin(_bumpProgress * Mathf.PI ) * 5;
 				break;
 				
 			case BumpTypes.Super:
@@ -494,7 +494,7 @@ public class Cube : FContainer
 
 				// The super bump takes about 0.67 s: 2.5 sine waves (5π) whose height shrinks
 				// linearly from 20 to 0.
-				_offsetY = Mathf.Sin(_bumpProgress * 3.1415927f * 5 ) * NMMath.Lerp(20, 0, _bumpProgress);
+				_offsetY = Mathf.Sin(_bumpProgress * Mathf.PI * 5 ) * NMMath.Lerp(20, 0, _bumpProgress);
 				break;
 			}
 				

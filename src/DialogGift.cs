@@ -157,7 +157,7 @@ public class DialogGift : Dialog {
     }
 
     if (_mode == DialogGiftModes.UnlockedBall) {
-      _buttonUnlock = Effects.CreateBigButton("Button_Blue", string.Format (TextManager.GetInstance().GetText("OPEN"), 250), 
+      _buttonUnlock = Effects.CreateBigButton("Button_Blue", string.Format (TextManager.GetInstance().GetText("OPEN"), Defines.COINS_PER_BALL), 
         "Powerup_Score");
     } else {
       _buttonUnlock = Effects.CreateBigButton("Button_Blue", TextManager.GetInstance().GetText ("OPEN_FREE"), null);
@@ -270,7 +270,7 @@ public class DialogGift : Dialog {
             StartAlign();
 
             // Unlock, active ball and coin charge are all saved before any animation plays, so
-            // closing early still keeps the prize. The 250 must match the price shown on the
+            // closing early still keeps the prize. The charge must match the price shown on the
             // button text.
             _ballInfo.unlocked = true;
             _ballInfo.unlockedCount ++;
@@ -279,7 +279,7 @@ public class DialogGift : Dialog {
             Settings.instance.activeBall = _ballInfo.ballId;
             Settings.instance.Save();
 
-            Stats.instance.coinsBalance -= 250;
+            Stats.instance.coinsBalance -= Defines.COINS_PER_BALL;
             // The balance is clamped at zero. The shown code does not check the balance before
             // opening.
             if (Stats.instance.coinsBalance < 0) {

@@ -1001,7 +1001,7 @@ public class Game : FContainer {
                     // 100 layers the style changes: layer 250 gives (250/100)%5 = 2, a Fall tree.
                     if (cube.unreachable) {
                         if (_nrOfLayersCreated == 1 || NMRandom.Int(100) < 50) {
-                            int nr = (_nrOfLayersCreated / 100) % 5;
+                            int nr = (_nrOfLayersCreated / Defines.SECTION_SIZE) % 5;
                             switch (nr) {
                                 case 0: cube.AddDecoration(DecorationTypes.Tree_Summer); break;
                                 case 1: cube.AddDecoration(DecorationTypes.Tree_Autum); break;

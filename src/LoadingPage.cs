@@ -72,7 +72,7 @@ public class LoadingPage : Page
 		}
 		
 		//Data saved by older versions is restarted
-		if (_lastVersionPlayed < 13)
+		if (_lastVersionPlayed < Defines.DELETE_BEFORE_VERSION)
 		{
 			Debug.Log("Data was saved with an older version, starting with a clean slate.");
 			
@@ -95,11 +95,11 @@ public class LoadingPage : Page
 		
 		// Written after the check so the reset runs only once per upgrade; the first-version key
 		// is written once and never changed.
-		PlayerPrefs.SetInt(_key_last_version_played, 27);
+		PlayerPrefs.SetInt(_key_last_version_played, Defines.VERSION);
 		
 		if (!PlayerPrefs.HasKey(_key_first_version_played))
 		{
-			PlayerPrefs.SetInt(_key_first_version_played, 27);
+			PlayerPrefs.SetInt(_key_first_version_played, Defines.VERSION);
 		}
 		
 		PlayerPrefs.Save();

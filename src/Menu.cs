@@ -411,7 +411,7 @@ public class Menu : FSpacer
 		int medalRank = Stats.instance.DetermineRankFromScore(Stats.instance.scoreLast);
 		if (medalRank >= 0)
 		{
-			_medal = new Medal(medalRank, 2);
+			_medal = new Medal(medalRank, Rank_States.Complete);
 			// Centres the medal between the right edge of the score text and the screen edge, then
 			// pulls it back inside if it would overflow. For example, with text 200 wide and
 			// halfWidth 400: 100 + (400 - 100) * 0.5 = 250.
@@ -493,7 +493,7 @@ public class Menu : FSpacer
 	{
 		// Because the checks are sequential ifs, a type set by an earlier branch is tested again
 		// by the later branches in the same call.
-		if (_activeExtraBannerType == BannerTypes.Unlock && Stats.instance.coinsBalance < 250)
+		if (_activeExtraBannerType == BannerTypes.Unlock && Stats.instance.coinsBalance < Defines.COINS_PER_BALL)
 		{
 			// Not enough coins to unlock, show to go instead.
 			if (BallData.instance.CountUnlockedBalls() < BallData.instance.GetBallCount())
@@ -524,7 +524,7 @@ public class Menu : FSpacer
 		{
 			if (BallData.instance.CountUnlockedBalls() < BallData.instance.GetBallCount())
 			{
-				if (Stats.instance.coinsBalance >= 250)
+				if (Stats.instance.coinsBalance >= Defines.COINS_PER_BALL)
 				{
 					_bannerUnlock.disableTouch = false;
 					_bannerUnlock.x = _bannerVideo.x;
@@ -543,7 +543,7 @@ public class Menu : FSpacer
 
 				_activeExtraBanner.disableTouch = true;
 				_activeExtraBanner.Close();
-				if (Stats.instance.coinsBalance >= 250)
+				if (Stats.instance.coinsBalance >= Defines.COINS_PER_BALL)
 				{
 					_activeExtraBanner = _bannerUnlock;
 					_activeExtraBannerType = BannerTypes.Unlock;
@@ -567,7 +567,7 @@ public class Menu : FSpacer
 		{
 			if (BallData.instance.CountUnlockedBalls() < BallData.instance.GetBallCount())
 			{
-				if (Stats.instance.coinsBalance >= 250)
+				if (Stats.instance.coinsBalance >= Defines.COINS_PER_BALL)
 				{
 					_bannerUnlock.disableTouch = false;
 					_bannerUnlock.x = _bannerFreeGift.x;
@@ -587,7 +587,7 @@ public class Menu : FSpacer
 
 				_activeExtraBanner.disableTouch = true;
 				_activeExtraBanner.Close();
-				if (Stats.instance.coinsBalance >= 250)
+				if (Stats.instance.coinsBalance >= Defines.COINS_PER_BALL)
 				{
 					_activeExtraBanner = _bannerUnlock;
 					_activeExtraBannerType = BannerTypes.Unlock;

@@ -144,7 +144,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			{
 				// Adds the reward straight to the balance; the counter in HandleUpdate then counts
 				// up to it, 5 at a time when more than 5 apart.
-				Stats.instance.coinsBalance += 50;
+				Stats.instance.coinsBalance += Defines.COINS_PER_VIDEO;
 				Stats.instance.Save();
 				_menu.UpdateExtraBanner();
 				_menu.AddCoinAward();
@@ -178,7 +178,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			{
 				// ToGo shows while the balance is between 1 and 249; at 0 no banner is set by this
 				// branch, at 250 or more Unlock is set instead.
-				if (Stats.instance.coinsBalance < 250)
+				if (Stats.instance.coinsBalance < Defines.COINS_PER_BALL)
 				{
 					if (Stats.instance.coinsBalance > 0)
 					{
@@ -238,7 +238,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		
 		// Fires only when this round carried the balance past 250: e.g. 240 before the game plus
 		// 20 collected gives 260 now and 240 before, so Unlock shows.
-		if (Stats.instance.coinsBalance >= 250 && Stats.instance.coinsBalance - Stats.instance.coinsCollectedGame < 250 && BallData.instance.CountUnlockedBalls() < BallData.instance.GetBallCount())
+		if (Stats.instance.coinsBalance >= Defines.COINS_PER_BALL && Stats.instance.coinsBalance - Stats.instance.coinsCollectedGame < Defines.COINS_PER_BALL && BallData.instance.CountUnlockedBalls() < BallData.instance.GetBallCount())
 		{
 			_result = BannerTypes.Unlock; //mostrar se faltarem menos do que 250 qubes antes de um jogo para depois desbloquear um novo personagem do jogo
 		}
@@ -341,7 +341,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		{
 			// Re-checks the 250 cost here, since the banner may have been built before the balance
 			// changed.
-			if (_dialog == null && Stats.instance.coinsBalance >= 250)
+			if (_dialog == null && Stats.instance.coinsBalance >= Defines.COINS_PER_BALL)
 			{
 				PrepDialogOpen();
 				
@@ -709,7 +709,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		
 		_background.offsetY = _game.offsetY;
 		// Section index from layer id in steps of 100, e.g. layers 200-299 map to section 2.
-		_background.SwitchToSection(_game.ball.cube.layerId / 100);
+		_background.SwitchToSection(_game.ball.cube.layerId / Defines.SECTION_SIZE);
 		_background.Update(QubesMain.time);
 
 		switch (_stateMachine.state)

@@ -29,7 +29,7 @@ public class Powerup : FContainer
 		{
 		case PowerupTypes.Score:
 			//Calculate a repeating sequence score value
-			int id = layerId / 100;
+			int id = layerId / Defines.SECTION_SIZE;
 			if(id % 5 == 1)
 				_powerup.SetElementByName("Powerup_Score2");
 			else

@@ -129,7 +129,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 
 				if(medal_idx >= 0) {
 
-					var medal = new Medal(medal_idx, 1);
+					var medal = new Medal(medal_idx, Rank_States.Cleared);
 					medal.scale = 0.4f;
 
 					medal.x = scoreLine.x;
