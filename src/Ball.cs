@@ -157,9 +157,7 @@ public class Ball : FContainer
 				// get next color, wrap.
 				int i1 = RXMath.Mod(i0 + 1, colors.Count);
 
-				var c = Color.Lerp(RXColor.GetColorFromHex(colors[i0]), RXColor.GetColorFromHex(colors[i1]), t);
-
-				return c;
+				return Color.Lerp(RXColor.GetColorFromHex(colors[i0]), RXColor.GetColorFromHex(colors[i1]), t);
 
 			case BallColorModes.Pick:
 				int i = NMRandom.Int(colors.Count);

@@ -252,8 +252,7 @@ public class Banner : FSpacer
 
             // Starts empty; Open fills it with coins.
             _coins = new ObjectPool<Coin>(delegate {
-                Coin coin = new Coin();
-                return coin;
+                return new Coin();
             }, 0);
 
             break;

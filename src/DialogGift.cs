@@ -352,7 +352,7 @@ public class DialogGift : Dialog {
       // The picked gift is the first lid whose screen x lies just left of centre, within one
       // spacing; the row is then eased right by -x so that gift lands on x 0. If no lid qualifies,
       // _giftPickedIdx stays -1 and the later states index the lists with it.
-      if (x < 0.0f && Mathf.Abs(x) < (float)_giftSpacing) {
+      if (x < 0.0f && Mathf.Abs(x) < _giftSpacing) {
         _giftPickedIdx = i;
         _alignStartX = _giftLidsContainer.x;
         _alighEndX = _giftLidsContainer.x - x;

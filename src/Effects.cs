@@ -142,8 +142,8 @@ public class Effects
 
 		// Emission rate is the larger of the two; with a 0.01 s duration, 20 / 0.01 = 2000 per
 		// second beats 20 / 0.7 ≈ 28.6, so all particles come out in the first frame.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		// Resetting counters lets the same emitter be reused for a fresh burst each time this is
@@ -229,8 +229,8 @@ public class Effects
 		e.tangentialAcceleration = 0f;
 
 		// 16 / 0.01 = 1600 per second, so the whole burst is emitted at once.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;
@@ -317,8 +317,8 @@ public class Effects
 		e.tangentialAcceleration = 0f;
 
 		// 3 / 0.01 = 300 per second against 3 / 0.75 = 4, so the three halos appear together.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;
@@ -398,8 +398,8 @@ public class Effects
 
 		// With 75 particles over 0.05 s the duration term gives 1500 per second, far above 75 /
 		// 1.25 = 60.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;
@@ -483,8 +483,8 @@ public class Effects
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
 
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;
@@ -568,8 +568,8 @@ public class Effects
 		e.tangentialAcceleration = 0f;
 
 		// 1 / 0.01 = 100 per second, enough to emit the single particle in the first frame.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;
@@ -657,8 +657,8 @@ public class Effects
 
 		// For example 10 particles give 10 / 0.6 ≈ 16.7 per second, since 10 / -1 = -10 loses the
 		// Max.
-		float emissionRateByLifespan = ((float)e.maxParticles / e.particleLifespan);
-		float emissionRateByDuration = ((float)e.maxParticles / e.duration);
+		float emissionRateByLifespan = (e.maxParticles / e.particleLifespan);
+		float emissionRateByDuration = (e.maxParticles / e.duration);
 		e.emissionRate = Mathf.Max(emissionRateByLifespan, emissionRateByDuration);
 
 		e.emitCounter = 0;

@@ -118,7 +118,7 @@ public class FreeGiftManager
 		return string.Format("{0:D1}:{1:D2}:{2:D2}",
 						t.Hours,
 						t.Minutes,
-						Mathf.CeilToInt((float)t.Seconds));
+						Mathf.CeilToInt(t.Seconds));
 	}
 	
 	/// <summary>

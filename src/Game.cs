@@ -448,7 +448,6 @@ public class Game : FContainer {
 
     private void PowerupCollectedScore(Powerup powerup) {
         AddFloater(_ball.x, _ball.y + _ball.height * 0.5f, 1);
-        Cube cube = powerup.cube;
 
         Stats.instance.coinsBalance++;
         Stats.instance.coinsCollectedGame++;
@@ -923,8 +922,7 @@ public class Game : FContainer {
                         }
                     }
                 } else if (_scorePowerUpCount > 0) {
-                    PowerupTypes powerupType = PowerupTypes.Score;
-                    cube.AddPowerUp(powerupType);
+                    cube.AddPowerUp(PowerupTypes.Score);
                     _scorePowerUpCount--;
                 }
             }
@@ -1246,9 +1244,7 @@ public class Game : FContainer {
         // One capture per game, taken only after the ball's game-over animation has completed.
         if (_state == GameStates.Game_Over && _ball.progress > 1 && !_screenshotMade) {
             // make screenshot
-            string fileName = screenshotName;
-
-            Application.CaptureScreenshot(fileName);
+            Application.CaptureScreenshot(screenshotName);
 
             _screenshotMade = true;
         }

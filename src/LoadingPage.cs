@@ -118,8 +118,7 @@ public class LoadingPage : Page
 			LoadResources();
 		}
 		
-		MessageBar _messageBar = MessageBar.instance;
-		QubesMain.stageTransition.AddChild(_messageBar);
+		QubesMain.stageTransition.AddChild(MessageBar.instance);
 		
 		FreeGiftManager.instance.ClearNotifications();
 		

@@ -20,7 +20,7 @@ public class LocalAchievement
 	/// </summary>
 	public float CalcPercentage()
 	{
-		float percentage = ((float)valueCurrent / (float)valueNeeded) * 100;
+		float percentage = ((float)valueCurrent / valueNeeded) * 100;
 		percentage = Mathf.Clamp(percentage, 0f, 100f);
 		return percentage;
 	}

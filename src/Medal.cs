@@ -89,7 +89,7 @@ public class Medal : FSpacer
 		{
 			int collected = Stats.instance.medalsCollected[rank];
 			// Worked number: 40 collected / 100 = 0.4, shown as a ring at 0.4 and the label "40%".
-			float percentage = (float)collected / (float)rankStatesValues[Rank_States.Cleared];
+			float percentage = (float)collected / rankStatesValues[Rank_States.Cleared];
 			
 			_medal.color = Color.black;
 			_medal.alpha = 0.5f;

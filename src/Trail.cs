@@ -214,8 +214,8 @@ public class Trail : FSprite
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v4], point.bottom, 0);
 				}
 				
-				float uvStart = (float)i / (float)(_pointCount-1);
-				float uvEnd = (float)(i+1) / (float)(_pointCount-1);
+				float uvStart = (float)i / (_pointCount-1);
+				float uvEnd = (float)(i+1) / (_pointCount-1);
 				float uvWidth = _element.uvTopRight.x - _element.uvTopLeft.x;
 				
 				uvs[currentFacetIndex].x = _element.uvTopLeft.x + uvWidth * uvStart;
@@ -236,8 +236,8 @@ public class Trail : FSprite
 				// to 0.25 and segment 3 goes 0.75 to 1. At 0 there is no fade and no division.
 				if(i < _fadeOutPoints)
 				{
-					alpha1 = (float)i / (float)_fadeOutPoints;
-					alpha2 = (float)(i+1) / (float)_fadeOutPoints;
+					alpha1 = (float)i / _fadeOutPoints;
+					alpha2 = (float)(i+1) / _fadeOutPoints;
 				}
 				
 				if(alpha1 < 1 || alpha2 < 1)
