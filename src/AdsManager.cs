@@ -9,7 +9,7 @@ using UnityEngine;
 public class AdsManager {
 
 	public delegate void AdsManagerHandler();
-	public event AdsManagerHandler IncentivizedAdSucces;
+	public event AdsManagerHandler IncentivizedAdSuccess;
 	public event AdsManagerHandler IncentivizedAdFailed;
 
 	/// <summary>
@@ -179,8 +179,8 @@ public class AdsManager {
 
 					_lastIncentivizedAdTime = System.DateTime.Now;
 
-					if(IncentivizedAdSucces != null)
-						IncentivizedAdSucces();
+					if(IncentivizedAdSuccess != null)
+						IncentivizedAdSuccess();
 				}
 				
 				if (adState.Equals("incentivized_result_incomplete")) {

@@ -40,7 +40,7 @@ public class DialogGift : Dialog {
   private float _totalWidth;
   private float _giftSpacing;
   private float _alignStartX;
-  private float _alighEndX;
+  private float _alignEndX;
   private float _shakeBaseX;
   private float _shakeBaseY;
   private bool  _ballWasAlreadyUnlocked;
@@ -355,7 +355,7 @@ public class DialogGift : Dialog {
       if (x < 0.0f && Mathf.Abs(x) < _giftSpacing) {
         _giftPickedIdx = i;
         _alignStartX = _giftLidsContainer.x;
-        _alighEndX = _giftLidsContainer.x - x;
+        _alignEndX = _giftLidsContainer.x - x;
         break;
       }
     }
@@ -446,7 +446,7 @@ public class DialogGift : Dialog {
         // about 1 s, Shake about 1.33 s, and each of Pop_Lid, Raise_Gift and Drop_Box about 0.33
         // s.
         _giftProgress += QubesMain.time * 1.0f;
-        _giftBacksContainer.x = NMMath.Lerp_ease(_alignStartX, _alighEndX, _giftProgress, EaseMethods.easeMethodOutElastic);
+        _giftBacksContainer.x = NMMath.Lerp_ease(_alignStartX, _alignEndX, _giftProgress, EaseMethods.easeMethodOutElastic);
         if (_giftProgress >= 1.0f) {
           _shakeBaseX = _giftLids[_giftPickedIdx].x;
           _shakeBaseY = _giftLids[_giftPickedIdx].y;

@@ -95,7 +95,7 @@ public class DialogSettings : Dialog {
 		spacer.AddChild(lineSprite);
 
 		// buttons
-		float maxButtonWith = 0.0f;
+		float maxButtonWidth = 0.0f;
 		FSpacer buttonsSpacer = new FSpacer(FSpacerType.Vertical, false);
 		buttonsSpacer.marginTop = Defines.GUI_SPACING;
 		buttonsSpacer.spacing = Defines.GUI_SPACING * 2.0f;
@@ -103,27 +103,27 @@ public class DialogSettings : Dialog {
 		// Each big button is created first, then the widest sprite width is recorded so all
 		// buttons can share one width.
 		_buttonStats = Effects.CreateBigButton("Button_Orange_0", TextManager.GetInstance().GetText("STATS"), null);
-		maxButtonWith = Mathf.Max(maxButtonWith, _buttonStats.sprite.width);
+		maxButtonWidth = Mathf.Max(maxButtonWidth, _buttonStats.sprite.width);
 		buttonsSpacer.AddChild(_buttonStats);
 		_buttonLeaderboards = Effects.CreateBigButton("Button_Orange_1", TextManager.GetInstance().GetText("LEADERBOARDS"), null);
-		maxButtonWith = Mathf.Max(maxButtonWith, _buttonLeaderboards.sprite.width);
+		maxButtonWidth = Mathf.Max(maxButtonWidth, _buttonLeaderboards.sprite.width);
 		buttonsSpacer.AddChild(_buttonLeaderboards);
 		_buttonAchievements = Effects.CreateBigButton("Button_Orange_2", TextManager.GetInstance().GetText("ACHIEVEMENTS"), null);
-		maxButtonWith = Mathf.Max(maxButtonWith, _buttonAchievements.sprite.width);
+		maxButtonWidth = Mathf.Max(maxButtonWidth, _buttonAchievements.sprite.width);
 		buttonsSpacer.AddChild(_buttonAchievements);
 		_buttonCredits = Effects.CreateBigButton("Button_Orange_3", TextManager.GetInstance().GetText("CREDITS"), null);
-		maxButtonWith = Mathf.Max(maxButtonWith, _buttonCredits.sprite.width);
+		maxButtonWidth = Mathf.Max(maxButtonWidth, _buttonCredits.sprite.width);
 		buttonsSpacer.AddChild(_buttonCredits);
 
 		// Resizing comes after every button has been measured; resizing earlier would leave the
 		// width below the widest button.
-		_buttonStats.ResizeWidth(maxButtonWith);
-		_buttonLeaderboards.ResizeWidth(maxButtonWith);
-		_buttonAchievements.ResizeWidth(maxButtonWith);
+		_buttonStats.ResizeWidth(maxButtonWidth);
+		_buttonLeaderboards.ResizeWidth(maxButtonWidth);
+		_buttonAchievements.ResizeWidth(maxButtonWidth);
 		if (_buttonReset != null) {
-			_buttonReset.ResizeWidth(maxButtonWith);
+			_buttonReset.ResizeWidth(maxButtonWidth);
 		}
-		_buttonCredits.ResizeWidth(maxButtonWith);
+		_buttonCredits.ResizeWidth(maxButtonWidth);
 
 		buttonsSpacer.UpdatePositions();
 
@@ -173,9 +173,9 @@ public class DialogSettings : Dialog {
 		spacer.AddStaticChild(_buttonClose);
 
 		// trim if necessary
-		float headerWithMax = _dialog.width - _buttonClose.sprite.width * 2.0f - _buttonClose.sprite.width * 0.75f;
-		if (header.width > headerWithMax) {
-			header.scaleX = headerWithMax / header.width;
+		float headerWidthMax = _dialog.width - _buttonClose.sprite.width * 2.0f - _buttonClose.sprite.width * 0.75f;
+		if (header.width > headerWidthMax) {
+			header.scaleX = headerWidthMax / header.width;
 		}
 	}
 

@@ -716,7 +716,7 @@ public class Game : FContainer {
         for (int y = 1; y < MAX_CUBES_HIGH; y++) {
             // If the next row is completely empty, the cube is not judged. Such rows are intended
             // gaps crossed by bounce pads.
-            bool rowAboveEmtpy = IsRowEmpty(y - 1);
+            bool rowAboveEmpty = IsRowEmpty(y - 1);
             for (int x = 0; x < MAX_CUBES_WIDE; x++) {
                 Cube cube = GetCube(x, y);
                 if (cube != null) {
@@ -739,7 +739,7 @@ public class Game : FContainer {
 
                     if (cubeL == null || cubeL.deadend) {
                         if (cubeR == null || cubeR.deadend) {
-                            if (!rowAboveEmtpy) {
+                            if (!rowAboveEmpty) {
                                 if (!cube.deadend && _revealDeadendCount > 0) {
                                     cube.SetColor(Defines.COLOR_DEADEND, true);
                                 }

@@ -139,7 +139,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		Stats.instance.scoreLast = 0; //passa a zero o valor do score
 		
 		// Event handlers
-		AdsManager.instance.IncentivizedAdSucces +=
+		AdsManager.instance.IncentivizedAdSuccess +=
 			delegate()
 			{
 				// Adds the reward straight to the balance; the counter in HandleUpdate then counts
