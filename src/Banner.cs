@@ -274,10 +274,10 @@ public class Banner : FSpacer
             
             _content.type = FSpacerType.Horizontal;
 
-            FLabel that = new FLabel("Font", String.Format(TextManager.GetInstance().GetText("TIME_UNTIL_FREE_GIFT"), FreeGiftManager.instance.GetTimeUntilNextGift()));
-            _content.AddChild(that);
+            FLabel timeToFreeGiftText = new FLabel("Font", String.Format(TextManager.GetInstance().GetText("TIME_UNTIL_FREE_GIFT"), FreeGiftManager.instance.GetTimeUntilNextGift()));
+            _content.AddChild(timeToFreeGiftText);
             
-            _text = that;
+            _text = timeToFreeGiftText;
 
             break;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Blast : Circle
 {
-	private float _baseAlphaFlash = 0.5f;
+	private float _baseAlphaBlast = 0.5f;
 
 	public float progress = 0;
 	public bool obsolete = false;
@@ -35,7 +35,7 @@ public class Blast : Circle
 	{
 		progress += time * speed;
 
-		alpha = _baseAlphaFlash - progress * _baseAlphaFlash;
+		alpha = _baseAlphaBlast - progress * _baseAlphaBlast;
 		radius = NMMath.Lerp_ease(0, radiusEnd, progress, EaseMethods.easeMethodOutCubic);
 
 		// obsolete is set only once progress exceeds 1, so the owner can recycle the blast after

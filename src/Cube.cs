@@ -74,24 +74,24 @@ public class Cube : FContainer
 
 	bool _shadowOn;
 
-	public static FContainer _decorationLayer;
+	public static FContainer decorationLayer;
 
 	public CubeRow cubeRow;
 
 	/// <summary>
-	/// Decorations, power-ups and bounces sit in the shared _decorationLayer, not under the cube,
+	/// Decorations, power-ups and bounces sit in the shared decorationLayer, not under the cube,
 	/// so they must be attached separately.
 	/// </summary>
 	public void AddedToStage()
 	{
 		if(_decoration != null)
-			if(_decorationLayer != null) _decorationLayer.AddChild(_decoration);
+			if(decorationLayer != null) decorationLayer.AddChild(_decoration);
 
 		if(_powerup != null)
-			if(_decorationLayer != null) _decorationLayer.AddChild(_powerup);
+			if(decorationLayer != null) decorationLayer.AddChild(_powerup);
 
 		if(_bounce != null)
-			if(_decorationLayer != null) _decorationLayer.AddChild(_bounce);
+			if(decorationLayer != null) decorationLayer.AddChild(_bounce);
 	}
 
 	public void RemovedFromStage()
@@ -274,7 +274,7 @@ public class Cube : FContainer
 		// Off stage, AddedToStage attaches the decoration later.
 		if(_stage != null)
 		{
-			_decorationLayer.AddChild(_decoration);
+			decorationLayer.AddChild(_decoration);
 		}
 	}
 

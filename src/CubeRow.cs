@@ -141,8 +141,8 @@ public class CubeRow : FFacetNode
 
                     // UVs follow the same hexagon inside the atlas element: centre column at half
                     // the width, side corners at 25% and 75% of the height.
-                    float uvTop = element.uvTopLeft.x + uvWidth * 0.5f;
-                    float uvCenter = element.uvTopLeft.y;
+                    float uvCenter = element.uvTopLeft.x + uvWidth * 0.5f;
+                    float uvTop = element.uvTopLeft.y;
 
                     float uvLeft = element.uvTopLeft.x;
                     float uvTopLeft = element.uvBottomLeft.y + uvHeight * 0.75f;
@@ -156,7 +156,7 @@ public class CubeRow : FFacetNode
                     float uvCenterRight = uvRight;
                     float uvBottomRight = uvBottomLeft;
 
-                    float uvMiddle = uvTop;
+                    float uvMiddle = uvCenter;
                     float uvBottom = element.uvBottomLeft.y;
                     
                     // Four triangles per cube: top-left-right, left-right-lowerLeft,
@@ -177,7 +177,7 @@ public class CubeRow : FFacetNode
                                     y2 * cube.scale + cube.offsetY),
                         _meshZ);
 
-                    uvs[vA] = new Vector2(uvTop,  uvCenter);
+                    uvs[vA] = new Vector2(uvCenter, uvTop);
                     uvs[vB] = new Vector2(uvLeft, uvTopLeft);
                     uvs[vC] = new Vector2(uvRight,uvTopRight);
                     

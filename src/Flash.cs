@@ -14,7 +14,7 @@ public class Flash : FContainer
     private FSprite _halo;
     public float size;
 
-    private float _baseAlphaBlast = 0.5f;
+    private float _baseAlphaFlash = 0.5f;
     private float _baseAlphaHalo = 0.75f;
 
     public Flash()
@@ -39,7 +39,7 @@ public class Flash : FContainer
         progress = 0;
         size = 1;
 
-        _flash.alpha = _baseAlphaBlast;
+        _flash.alpha = _baseAlphaFlash;
 
         showHalo = false;
         _halo.isVisible = showHalo;
@@ -51,7 +51,7 @@ public class Flash : FContainer
         // Progress goes from 0 to 1 in about a third of a second. Alpha falls linearly from its
         // base to 0 and scale eases from 10x to 15x size; at progress 0.5 the flash alpha is 0.25.
         progress += time * 3;
-        _flash.alpha = _baseAlphaBlast - (progress * _baseAlphaBlast);
+        _flash.alpha = _baseAlphaFlash - (progress * _baseAlphaFlash);
         _flash.scale = NMMath.Lerp_ease(10 * size, 15 * size, progress, EaseMethods.easeMethodOutCubic);
 
         // The halo is shown only once Update sees showHalo set to true, so it appears no earlier

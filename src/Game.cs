@@ -103,7 +103,7 @@ public class Game : FContainer {
 
         _decorationLayer = new FContainer();
         _cubeStage.AddChild(_decorationLayer);
-        Cube._decorationLayer = _decorationLayer;
+        Cube.decorationLayer = _decorationLayer;
 
         _ballLayer = new FContainer();
         _cubeStage.AddChild(_ballLayer);
@@ -1174,7 +1174,7 @@ public class Game : FContainer {
                 _currentSpeedX = 0;
             }
         }
-        float newOffsetY = _offsetY;
+        float prevOffsetY = _offsetY;
         _offsetY += _currentSpeedY * _currentSpeedYModifier * _cubeStage.scale * time;
 
         // move cubes
@@ -1191,7 +1191,7 @@ public class Game : FContainer {
         // modulo one layer height, so it wraps from near 1 back to near 0 once per layer. With
         // yOffset 59, a previous value of 58 (0.98) followed by 1 (0.017) fires a single land and
         // jump.
-        float prevOffset = RXMath.Mod(newOffsetY - _startOffsetY, yOffset) / yOffset;
+        float prevOffset = RXMath.Mod(prevOffsetY - _startOffsetY, yOffset) / yOffset;
         float currentOffset = RXMath.Mod(_offsetY - _startOffsetY, yOffset) / yOffset;
         // Only a wrap from above 0.5 to below 0.5 counts. Small per-frame steps therefore trigger
         // exactly once per layer, and only while playing.

@@ -23,7 +23,7 @@ public class Rank_States
 public class Medal : FSpacer
 {
 	/// <summary>
-	/// Indexed by the Ranks constants, so both arrays keep NrOfRanks entries. rankStatesValues is
+	/// Indexed by the Ranks constants, so scoreForRank keeps NrOfRanks entries. rankStatesValues is
 	/// indexed by Rank_States, and its Cleared entry (100) is the count the progress ring measures
 	/// against.
 	/// </summary>

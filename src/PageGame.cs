@@ -69,20 +69,20 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine = new StateMachine(GamePageStates.nrOfStates, GamePageEvents.nrOfEvents);
 		// Each handler fires only when its event arrives in the listed state; an event sent in any
 		// other state has no handler here.
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, Action1);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Starting, Action2);
-		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, Action3);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, IdleToStarting);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Starting, StartingToPlaying);
+		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, PlayingToEnding);
 		
-		// Action5 is empty, so a touch in Tutorial only reaches a handler with no effect.
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, Action5);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Ending, Action4);
-		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, Action6);
+		// TutorialTouch is empty, so a touch in Tutorial only reaches a handler with no effect.
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, TutorialTouch);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Ending, EndingToIdle);
+		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, IdleToSharing);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, Action7);
-		_stateMachine.AddEventHandler(GamePageEvents.Pause_Requested, GamePageStates.Playing, Action8);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, SharingToIdle);
+		_stateMachine.AddEventHandler(GamePageEvents.Pause_Requested, GamePageStates.Playing, PlayingToPaused);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Paused, Action9);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Restarting, Action10);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Paused, PausedToRestarting);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Restarting, RestartingToPlaying);
 		
 		// Nodes
 		_background = new Background(); //altera consoante a secção
@@ -105,9 +105,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		
 		_coinsSpacer = new FSpacer(FSpacerType.Horizontal, false);
 		_coinsSpacer.spacing = 2.0f;
-		FSprite __coins = new FSprite("Powerup_Score");
-		__coins.scale = 0.7f;
-		_coinsSpacer.AddChild(__coins);
+		FSprite coins = new FSprite("Powerup_Score");
+		coins.scale = 0.7f;
+		_coinsSpacer.AddChild(coins);
 		_labelCoins = new FLabelShadow("Font", "x" + Stats.instance.coinsBalance.ToString("#,##0"));
 		_displayedCoinBalance = Stats.instance.coinsBalance;
 		_labelCoins.color = RXColor.GetColorFromHex(0xFF8421);
@@ -497,7 +497,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 	// State Machine - Actions
 	//##########################################################################
 	#region State Machine
-	private void Action1() //idle - go to startingPage
+	private void IdleToStarting() //idle - go to startingPage
 	{
 		TelbetorCrossSell.SetAllowAd(false);
 		
@@ -536,7 +536,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		QubesMain.stageTransition.AddChild(_cover);
 	}
 	
-	private void Action2() //startingPage - go to gamePage
+	private void StartingToPlaying() //startingPage - go to gamePage
 	{
 		_cover.RemoveFromContainer();
 		
@@ -546,7 +546,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_progress = 0.0f;
 	}
 	
-	private void Action3() //gamePage - go to endingPage
+	private void PlayingToEnding() //gamePage - go to endingPage
 	{
 		// Run once per round; the ad countdowns drop here, so both are counted in rounds.
 		Stats.instance.gamesPlayed++;
@@ -572,7 +572,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_progress = 0.0f;
 	}
 	
-	private void Action4() //endingPage - back to idle
+	private void EndingToIdle() //endingPage - back to idle
 	{
 		_cover.RemoveFromContainer();
 		
@@ -624,11 +624,11 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_progress = 0.0f;
 	}
 	
-	private void Action5()
+	private void TutorialTouch()
 	{
 	}
 	
-	private void Action6() //idle - go to sharingPage
+	private void IdleToSharing() //idle - go to sharingPage
 	{
 		Stats.instance.skipNextSessionReset = true;
 		
@@ -648,12 +648,12 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Sharing;
 	}
 	
-	private void Action7() //sharingPage - back to idle
+	private void SharingToIdle() //sharingPage - back to idle
 	{
 		_stateMachine.state = GamePageStates.Idle;
 	}
 	
-	private void Action8() //gamePage - go to pausedPage
+	private void PlayingToPaused() //gamePage - go to pausedPage
 	{
 		_cover.alpha = 0.5f;
 		// Half-black cover on the GUI stage dims the game under the pause label.
@@ -669,7 +669,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Paused;
 	}
 	
-	private void Action9() //pausedPage - go to restartingPage
+	private void PausedToRestarting() //pausedPage - go to restartingPage
 	{
 		Go.to(_cover, 0.25f, new TweenConfig().floatProp("alpha", 0.0f, false).removeWhenComplete());
 		
@@ -683,7 +683,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Restarting;
 	}
 	
-	private void Action10() //restartingPage - back to gamePage
+	private void RestartingToPlaying() //restartingPage - back to gamePage
 	{
 		Go.to(_labelPaused, 0.25f, new TweenConfig().floatProp("alpha", 0.0f, false).removeWhenComplete());
 		

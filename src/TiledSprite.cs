@@ -58,11 +58,11 @@ public class TiledSprite : FSprite
             float tileWidth = totalWidth / _tilesX;
             float tileHeight = totalHeight / _tilesY;
             
-            // Tiles are numbered row by row from the bottom, so tile (xx, yx) owns vertices
+            // Tiles are numbered row by row from the bottom, so tile (xx, yy) owns vertices
             // tileIndex*4 to tileIndex*4+3.
-            for(int yx = 0; yx < _tilesY; ++yx) {
+            for(int yy = 0; yy < _tilesY; ++yy) {
                 for(int xx = 0; xx < _tilesX; ++xx) {
-                    int tileIndex = yx * _tilesX + xx;
+                    int tileIndex = yy * _tilesX + xx;
                     
                     int index0 = tileIndex * 4 + 0;
                     int index1 = tileIndex * 4 + 1;
@@ -72,16 +72,16 @@ public class TiledSprite : FSprite
                     _gridVertices[index0].x = left + tileWidth * xx;
                     // Vertex 0 is the top-left corner, one tile height above the row's bottom
                     // edge.
-                    _gridVertices[index0].y = bottom + tileHeight * yx + tileHeight;
+                    _gridVertices[index0].y = bottom + tileHeight * yy + tileHeight;
                     
                     _gridVertices[index1].x = left + tileWidth * xx + tileWidth;
-                    _gridVertices[index1].y = bottom + tileHeight * yx + tileHeight;
+                    _gridVertices[index1].y = bottom + tileHeight * yy + tileHeight;
                     
                     _gridVertices[index2].x = left + tileWidth * xx + tileWidth;
-                    _gridVertices[index2].y = bottom + tileHeight * yx;
+                    _gridVertices[index2].y = bottom + tileHeight * yy;
                     
                     _gridVertices[index3].x = left + tileWidth * xx;
-                    _gridVertices[index3].y = bottom + tileHeight * yx;
+                    _gridVertices[index3].y = bottom + tileHeight * yy;
                 }
             }
         }
@@ -107,9 +107,9 @@ public class TiledSprite : FSprite
             
             Color[] colors = _renderLayer.colors;
             
-            for(int yx = 0; yx < _tilesY; ++yx) {
+            for(int yy = 0; yy < _tilesY; ++yy) {
                 for(int xx = 0; xx < _tilesX; ++xx) {
-                    int tileIndex = yx * _tilesX + xx;
+                    int tileIndex = yy * _tilesX + xx;
                     
                     int index0 = firstVertexIndex + tileIndex * 4 + 0;
                     int index1 = firstVertexIndex + tileIndex * 4 + 1;
@@ -125,9 +125,9 @@ public class TiledSprite : FSprite
 
 			Vector3[] verts = _renderLayer.vertices;
             
-            for(int yx = 0; yx < _tilesY; ++yx) {
+            for(int yy = 0; yy < _tilesY; ++yy) {
                 for(int xx = 0; xx < _tilesX; ++xx) {
-                    int tileIndex = yx * _tilesX + xx;
+                    int tileIndex = yy * _tilesX + xx;
                     
                     int index0 = firstVertexIndex + tileIndex * 4 + 0;
                     int index1 = firstVertexIndex + tileIndex * 4 + 1;
@@ -143,9 +143,9 @@ public class TiledSprite : FSprite
             
             Vector2[] uvs = _renderLayer.uvs;
             
-            for(int yx = 0; yx < _tilesY; ++yx) {
+            for(int yy = 0; yy < _tilesY; ++yy) {
                 for(int xx = 0; xx < _tilesX; ++xx) {
-                    int tileIndex = yx * _tilesX + xx;
+                    int tileIndex = yy * _tilesX + xx;
                     
                     int index0 = firstVertexIndex + tileIndex * 4 + 0;
                     int index1 = firstVertexIndex + tileIndex * 4 + 1;

@@ -182,7 +182,7 @@ public class Trail : FSprite
 			_isMeshDirty = false;
 			
 			// Each quad uses 4 consecutive vertices.
-			int currentFacetIndex = _firstFacetIndex*4;
+			int currentVertexIndex = _firstFacetIndex*4;
 			
 			Color fullColor = new Color(color.r, color.g, color.b, alpha);
 			Color fadeColor = new Color(color.r, color.g, color.b, 0);
@@ -192,9 +192,9 @@ public class Trail : FSprite
 				TrailElement point = _points[i];
 				TrailElement nextPoint = _points[i+1];
 				
-				int v2 = currentFacetIndex+1;
-				int v3 = currentFacetIndex+2;
-				int v4 = currentFacetIndex+3;
+				int v2 = currentVertexIndex+1;
+				int v3 = currentVertexIndex+2;
+				int v4 = currentVertexIndex+3;
 				
 				Vector3[] vertices = _renderLayer.vertices;
 				Vector2[] uvs = _renderLayer.uvs;
@@ -203,12 +203,12 @@ public class Trail : FSprite
 				//Collapse segments that jump too far
 				if(Mathf.Abs(point.pos.x - nextPoint.pos.x) > 30 || Mathf.Abs(point.pos.y - nextPoint.pos.y) > 30)
 				{
-					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[currentFacetIndex], Vector2.zero, 0);
+					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[currentVertexIndex], Vector2.zero, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v2], Vector2.zero, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v3], Vector2.zero, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v4], Vector2.zero, 0);
 				}else{
-					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[currentFacetIndex], point.top, 0);
+					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[currentVertexIndex], point.top, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v2], nextPoint.top, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v3], nextPoint.bottom, 0);
 					_concatenatedMatrix.ApplyVector3FromLocalVector2(ref vertices[v4], point.bottom, 0);
@@ -218,8 +218,8 @@ public class Trail : FSprite
 				float uvEnd = (float)(i+1) / (_pointCount-1);
 				float uvWidth = _element.uvTopRight.x - _element.uvTopLeft.x;
 				
-				uvs[currentFacetIndex].x = _element.uvTopLeft.x + uvWidth * uvStart;
-				uvs[currentFacetIndex].y = _element.uvTopLeft.y;
+				uvs[currentVertexIndex].x = _element.uvTopLeft.x + uvWidth * uvStart;
+				uvs[currentVertexIndex].y = _element.uvTopLeft.y;
 				
 				uvs[v2].x = _element.uvTopLeft.x + uvWidth * uvEnd;
 				uvs[v2].y = _element.uvTopRight.y;
@@ -245,18 +245,18 @@ public class Trail : FSprite
 					Color c1 = Color.Lerp(fadeColor, fullColor, alpha1);
 					Color c2 = Color.Lerp(fadeColor, fullColor, alpha2);
 					
-					colors[currentFacetIndex] = c1;
+					colors[currentVertexIndex] = c1;
 					colors[v2] = c2;
 					colors[v3] = c2;
 					colors[v4] = c1;
 				}else{
-					colors[currentFacetIndex] = fullColor;
+					colors[currentVertexIndex] = fullColor;
 					colors[v2] = fullColor;
 					colors[v3] = fullColor;
 					colors[v4] = fullColor;
 				}
 				
-				currentFacetIndex += 4;
+				currentVertexIndex += 4;
 			}
 			
 			_renderLayer.HandleVertsChange();
